@@ -469,7 +469,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         ReArrangeBoard(list, true, Constants.ChangePositionDropAnimationDuration + Constants.BlockDestroyDuration);
     }
 
-    public void ReArrangeBoard(List<Vector2> list, bool isDecreaseMoves, float decreaseWaitTime)
+    public void ReArrangeBoard(List<Vector2> list, bool isDecreaseMoves = false, float decreaseWaitTime = 0f)
     {
         if (isDecreaseMoves)
         {

@@ -145,7 +145,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
         return false;
     }
 
-    public void CheckRequirements(GameObject shape, float waitTime)
+    public void CheckRequirements(GameObject shape, float waitTime = 0f)
     {
         StartCoroutine(_CheckRequirements(shape, waitTime));
     }

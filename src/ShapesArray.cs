@@ -212,7 +212,7 @@ public class ShapesArray : MonoBehaviour
         }
     }
 
-    public void DestroyShape(int row, int column, float preBurstDelay, float postBurstDelay, bool isCreatingBooster)
+    public void DestroyShape(int row, int column, float preBurstDelay, float postBurstDelay, bool isCreatingBooster = false)
     {
         if (row >= 0 && row < Constants.Rows && column >= 0 && column < Constants.Columns && GetPlaceStatus(row, column) == PlaceStatus.Occupied)
         {

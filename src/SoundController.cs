@@ -104,7 +104,7 @@ public class SoundController : SingletonBehaviour<SoundController>
         DontDestroyOnLoad(gameObject);
     }
 
-    public void PlaySound(GameSounds sound, float waitTime)
+    public void PlaySound(GameSounds sound, float waitTime = 0f)
     {
         AudioClip ac = null;
 

@@ -69,4 +69,29 @@ public static class Utilities
             sequence.append(LeanTween.rotate(block, Vector3.zero, 0f));
         }
     }
+
+    /// <summary>
+    /// Reads key out of a deserialized JSON object as a string; a list is joined with commas.
+    /// </summary>
+    public static bool TryGetValue(IDictionary<string, object> data, string key, out string value)
+    {
+        value = null;
+        object obj;
+        if (data == null || !data.TryGetValue(key, out obj) || obj == null)
+        {
+            return false;
+        }
+
+        List<object> list = obj as List<object>;
+        value = list != null ? string.Join(",", list) : obj.ToString();
+        return true;
+    }
+
+    /// <summary>
+    /// Writes a dictionary of strings, numbers, bools and nested dictionaries or lists as JSON.
+    /// </summary>
+    public static string ToJson(IDictionary<string, object> data)
+    {
+        return Facebook.MiniJSON.Json.Serialize(data);
+    }
 }

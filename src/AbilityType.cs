@@ -1,0 +1,8 @@
+public enum AbilityType
+{
+    DestroyShape,
+    DestroyRow,
+    DestroyColumn,
+    DestroyAType,
+    ChangeColor
+}

@@ -1,0 +1,7 @@
+public enum BoosterType
+{
+    HorizontalRocket,
+    VerticalRocket,
+    Bomb,
+    DestroyAType
+}

@@ -1,0 +1,6 @@
+public enum ChangePositionType
+{
+    Drop,
+    Shuffle,
+    CreateBooster
+}

@@ -1,0 +1,9 @@
+public enum MacaronColoredType
+{
+    Yellow,
+    Blue,
+    Red,
+    Green,
+    Purple,
+    Orange
+}

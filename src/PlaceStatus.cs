@@ -1,0 +1,6 @@
+public enum PlaceStatus
+{
+    Empty,
+    Occupied,
+    NotAvailable
+}

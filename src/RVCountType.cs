@@ -1,0 +1,13 @@
+public enum RVCountType
+{
+    KeepPlayFirst,
+    KeepPlaySecond,
+    KeepPlayThird,
+    BubbleGum,
+    GummyBear,
+    CandyCane,
+    Lollipop,
+    Topping,
+    Spin2x,
+    Chest2x
+}

@@ -1,0 +1,8 @@
+public enum RewardType
+{
+    Spin,
+    Ability,
+    KeepPlaying,
+    Chest2x,
+    Spin2x
+}

@@ -1,0 +1,9 @@
+public enum SurpriseBoxType
+{
+    Yellow,
+    Blue,
+    Red,
+    Green,
+    Purple,
+    Orange
+}
