@@ -35,6 +35,7 @@ public class LTDescr
     internal float passed;
     internal bool started;
     internal bool removed;
+    internal int frame;
     internal bool backward;
     internal int legsLeft = 1;                  // -1: ping-pong forever
     internal LeanTweenType ease = LeanTweenType.linear;
@@ -221,7 +222,7 @@ public static class LeanTween
 
     internal static LTDescr Push(GameObject target, LTDescr.Kind kind, Vector3 to, float time)
     {
-        var tween = new LTDescr { target = target, kind = kind, to = to, duration = Math.Max(0f, time) };
+        var tween = new LTDescr { target = target, kind = kind, to = to, duration = Math.Max(0f, time), frame = Engine.frameCount };
         tweens.Add(tween);
         return tween;
     }
@@ -237,7 +238,9 @@ public static class LeanTween
     {
         foreach (LTDescr tween in tweens.ToArray())
         {
-            if (tween.removed)
+            // The library updates before coroutines resume: a tween made during a frame first moves
+            // in the next one, as a WaitForSeconds started beside it first counts.
+            if (tween.removed || tween.frame == Engine.frameCount)
                 continue;
             if (tween.TargetLost)
             {
