@@ -475,9 +475,7 @@ public class BoosterController : SingletonBehaviour<BoosterController>
         {
             for (int r = row - k; r <= row + k; r++)
             {
-                // c stops before column + k, so the rightmost column of each square is never
-                // visited.
-                for (int c = column - k; c < column + k; c++)
+                for (int c = column - k; c <= column + k; c++)
                 {
                     Vector2 tmpPos = new Vector2 (r,c);
                     if (resultList.Contains(tmpPos) == false && GameManager.instance.Shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied)

@@ -139,6 +139,9 @@ public class BoardTests : GameTest
         AssertCombo("bDh", (r, c) => three(r, c) || (r <= 2 && c <= 2));
         AssertCombo("bbh", (r, c) => Math.Abs(r - 4) <= 2 && Math.Abs(c - 4) <= 2);
         AssertCombo("hbv", (r, c) => Math.Abs(r - 4) <= 1 || Math.Abs(c - 4) <= 1);
+        // Two clearers at the board's left edge still reach its right edge.
+        Board(".......00", ".........", ".........", ".........", "DD.......", ".........", ".........", ".5.......", ".........");
+        Assert.Equal(Cells((r, c) => true), Tap(4, 0));
     }
 
     [Fact]
