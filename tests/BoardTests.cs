@@ -31,7 +31,6 @@ public class BoardTests : GameTest
         { 'u', 23 }, { 'o', 27 }, { 's', 21 }, { 'w', 15 }, { 'W', 56 }, { 't', 40 }, { 'x', 51 }
     };
 
-    private static ShapesArray Shapes => GameManager.instance.Shapes;
 
     [Fact]
     public void LevelStart()
@@ -40,7 +39,7 @@ public class BoardTests : GameTest
         {
             UserSettings.instance.SetStartBoosterCount(i, 2);
         }
-        Play(140, "click StartBooster1", "click StartBooster2", "click StartBooster3");
+        PlayLevel(140, "click StartBooster1", "click StartBooster2", "click StartBooster3");
         List<int> boosters = AssertBoardIsLevelFile(140);
         Assert.Equal(3, boosters.Count);
         Assert.Contains(boosters[0], new[] { 28, 29 });
@@ -53,7 +52,7 @@ public class BoardTests : GameTest
         }
         foreach (int level in new[] { 87, 84 })
         {
-            Play(level);
+            PlayLevel(level);
             Assert.Empty(AssertBoardIsLevelFile(level));
         }
     }
@@ -61,7 +60,7 @@ public class BoardTests : GameTest
     [Fact]
     public void TapAColourGroup()
     {
-        Play(128);
+        PlayLevel(128);
         Board(".........", ".........", ".........", ".........", ".........", ".........", ".........", "5........", "55.......");
         Do("tap 1 0");
         Assert.Contains("moves: 33  score: 225", Host.Show());
@@ -79,7 +78,7 @@ public class BoardTests : GameTest
     [Fact]
     public void BoosterCreation()
     {
-        Play(128);
+        PlayLevel(128);
         Board(".........",
               "........5",
               "22222.555",
@@ -109,7 +108,7 @@ public class BoardTests : GameTest
     [Fact]
     public void FireABooster()
     {
-        Play(128);
+        PlayLevel(128);
         Board("00.......", "..C......", ".........", "......b..", ".........", ".........", ".........", ".h....v..", ".........");
         Assert.Equal(Cells((r, c) => r == 1 || c == 6 || (Math.Abs(r - 5) <= 1 && Math.Abs(c - 6) <= 1)), Tap(1, 1));
         IShape clearer = Find(34);
@@ -120,7 +119,7 @@ public class BoardTests : GameTest
     [Fact]
     public void BoosterCombos()
     {
-        Play(128);
+        PlayLevel(128);
         Func<int, int, bool> pair = (r, c) => r == 4 && (c == 4 || c == 5);
         AssertCombo("hv", (r, c) => r == 4 || c == 4);
         AssertCombo("hb", (r, c) => Math.Abs(r - 4) <= 1 || Math.Abs(c - 4) <= 1);
@@ -133,7 +132,7 @@ public class BoardTests : GameTest
     [Fact]
     public void ComboPriority()
     {
-        Play(128);
+        PlayLevel(128);
         Func<int, int, bool> three = (r, c) => r == 4 && c >= 3 && c <= 5;
         AssertCombo("DDb", (r, c) => true);
         AssertCombo("bDh", (r, c) => three(r, c) || (r <= 2 && c <= 2));
@@ -147,7 +146,7 @@ public class BoardTests : GameTest
     [Fact]
     public void Obstacles()
     {
-        Play(128);
+        PlayLevel(128);
         Board("...o5c...", "...w5....", "x..u5s...", "...m5W...", "....k....", "......x..", "..x......", "t........", "55......c");
         Shapes.GetShape(5, 3).GetComponent<Macaron>().SetToppingCount(2);
         GameObject cage = Overlay(48, 7, 5);
@@ -175,7 +174,7 @@ public class BoardTests : GameTest
     [Fact]
     public void ShuffleWhenNoGroupIsLeft()
     {
-        Play(128);
+        PlayLevel(128);
         Board("w........", ".........", ".........", ".........", ".........", ".........", "5........", "5........", "5........");
         GameObject[,] before = Objects();
         Do("tap 0 0");
@@ -204,7 +203,7 @@ public class BoardTests : GameTest
     [Fact]
     public void GroupFinding()
     {
-        Play(128);
+        PlayLevel(128);
         Board(".......55", ".........", "5D5......", ".........", "5t5......", ".........", "0h0......", ".........", "555......");
         Overlay(48, 0, 1);
         Refind();
@@ -218,7 +217,7 @@ public class BoardTests : GameTest
     [Fact]
     public void BoostersClearAndChain()
     {
-        Play(128);
+        PlayLevel(128);
         Board("00.......", "......0..", "..A.0....", ".........", ".........", ".........", ".........", ".......v.", "h...v...b");
         Overlay(48, 6, 4);
         Overlay(48, 0, 4);
@@ -235,7 +234,7 @@ public class BoardTests : GameTest
     [Fact]
     public void OneIndirectHitPerDestroyWave()
     {
-        Play(128);
+        PlayLevel(128);
         Board(".........", ".........", ".........", ".........", ".........", ".........", ".........", "5m5W5o5.5", "555555555");
         Shapes.GetShape(1, 1).GetComponent<Macaron>().SetToppingCount(3);
         Shapes.GetShape(1, 5).GetComponent<Macaron>().SetToppingCount(1);
@@ -260,7 +259,7 @@ public class BoardTests : GameTest
     [Fact]
     public void WindmillWings()
     {
-        Play(128);
+        PlayLevel(128);
         int[] colours = { 0, 1, 1, 3, 5, 4, 2 };
         int[] lit = { 0, 1, 1, 2, 3, 4 };
         Windmill windmill = null;
@@ -292,7 +291,7 @@ public class BoardTests : GameTest
             string level = SetCells(original, 4, (3, 39), (4, 39));
             level = SetCells(level, 7, (0, 39), (1, 40));
             File.WriteAllText(file, SetCells(level, 0, (8, 49)));
-            Play(160);
+            PlayLevel(160);
         }
         finally
         {
@@ -313,24 +312,6 @@ public class BoardTests : GameTest
         Assert.Equal(PlaceStatus.NotAvailable, Shapes.GetPlaceStatus(3, 4));
         Assert.Equal(PlaceStatus.NotAvailable, Shapes.GetPlaceStatus(4, 4));
         Assert.InRange(Code(8, 4), 0, 5);
-    }
-
-    /// <summary>
-    /// Unlocks the levels before the given one, opens the map again so that its buttons show them,
-    /// and plays the level from its start screen after the given clicks.
-    /// </summary>
-    private static void Play(int level, params string[] startScreenClicks)
-    {
-        for (int won = 1; won < level; won++)
-        {
-            UserSettings.instance.IncreaseActiveLevel(won);
-        }
-        SceneManager.LoadScene("MainMenu");
-        Host.RunUntilIdle();
-        Do("click Level" + level);
-        Do(startScreenClicks);
-        Do("click ButtonPlay");
-        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
 
     /// <summary>
@@ -437,18 +418,6 @@ public class BoardTests : GameTest
         return new[] { 1, 3, 4 }[(row + 2 * column) % 3];
     }
 
-    private static void Put(int row, int column, int code)
-    {
-        GameObject old = Shapes.GetShape(row, column);
-        if (old != null)
-        {
-            old.GetComponent<IShape>().DontCheckRequirementWhenDestroy();
-            Object.Destroy(old);
-        }
-        Shapes.SetPlaceStatus(row, column, PlaceStatus.Empty);
-        GameManager.instance.CreateShape(row, column, code);
-    }
-
     /// <summary>
     /// A bubble (37) or cage (48) over a cell, placed as LevelManager places them.
     /// </summary>
@@ -551,15 +520,6 @@ public class BoardTests : GameTest
         return Shapes.GetPlaceStatus(row, column) == PlaceStatus.Occupied && test(Get(row, column));
     }
 
-    /// <summary>
-    /// The type code in a cell: -1 empty, -2 a hole.
-    /// </summary>
-    private static int Code(int row, int column)
-    {
-        PlaceStatus status = Shapes.GetPlaceStatus(row, column);
-        return status == PlaceStatus.NotAvailable ? -2 : status == PlaceStatus.Empty ? -1 : Get(row, column).GeneralTypeCode;
-    }
-
     private static int Count(int code)
     {
         return Enumerable.Range(0, 81).Count(i => Code(i / 9, i % 9) == code);
@@ -574,18 +534,5 @@ public class BoardTests : GameTest
     private static string Sprite(int row, int column)
     {
         return Shapes.GetShape(row, column).GetComponent<SpriteRenderer>().sprite.name;
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
     }
 }

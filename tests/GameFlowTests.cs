@@ -17,7 +17,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void GoalsAndSuccess()
     {
-        Play(17);
+        PlayLevel(17);
         Group(0, 0, 5, 1, 0);
         Group(0, 3, 5, 1, 1);
         Group(0, 6, 5, 1, 3);
@@ -47,7 +47,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void OutOfMoves()
     {
-        Play(17);
+        PlayLevel(17);
         Group(0, 0, 5, 1, 0);
         Do("tap 0 0");
         SpendLastMove();
@@ -84,7 +84,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void Abilities()
     {
-        Play(17);
+        PlayLevel(17);
         Do("click BubbleGum");
         Assert.Equal("Reach Level 11 to unlock!", Field<Text>(AbilityController.instance, "unlockAbilityInfoText").text);
         // The beginners bundle unlocks each ability with one use and gives 30 coins.
@@ -126,7 +126,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void InGameTutorials()
     {
-        Play(1);
+        PlayLevel(1);
         Assert.Contains("popup TutorialMessageBox: Tap on 2 or more adjacent cubes of the same color to pop them!", Host.Show());
         // The overlay lets through only the raised blocks.
         Do("tap 1 1");
@@ -144,7 +144,7 @@ public class GameFlowTests : GameTest
 
         // An ability's tutorial: explained with a continue button, then used on the raised block.
         Do("back", "click QuitGame");
-        Play(11);
+        PlayLevel(11);
         Assert.Contains("popup TutorialMessageBox: You can use the Bubble Gum to get rid of one single block\n  buttons: Continue", Host.Show());
         Do("click Continue");
         Assert.Contains("popup TutorialMessageBox: Let's try!", Host.Show());
@@ -160,7 +160,7 @@ public class GameFlowTests : GameTest
     public void InGameSettings()
     {
         UserSettings.instance.SetAbilityCount(0, 1);
-        Play(17);
+        PlayLevel(17);
         Do("click Settings", "click Music", "click Sound");
         Assert.False(UserSettings.instance.IsMusicOn());
         Assert.False(UserSettings.instance.IsSFXOn());
@@ -197,7 +197,7 @@ public class GameFlowTests : GameTest
         AudioSource blocks = Field<AudioSource>(SoundController.instance, "sourceBlockDestroy");
         Assert.Equal("mapClip", music.clip.name);
         Assert.True(music.isPlaying);
-        Play(17);
+        PlayLevel(17);
         Assert.Equal("gamePlayClip", music.clip.name);
         Assert.True(music.isPlaying);
 
@@ -236,7 +236,7 @@ public class GameFlowTests : GameTest
     public void LastMoveWinsAndGoalCounting()
     {
         UserSettings.instance.SetTutorialSeen(1);
-        Play(1);
+        PlayLevel(1);
         Group(0, 0, 4, 2, 1);
         Group(0, 6, 1, 2, 0);
         Do("tap 0 6");
@@ -286,13 +286,13 @@ public class GameFlowTests : GameTest
     [InlineData(30, 4)]
     public void AbilityUnlockGrant(int level, int ability)
     {
-        Play(level);
+        PlayLevel(level);
         int[] counts = Enumerable.Range(0, 5).Select(i => (int)UserSettings.instance.GetAbilityCount(i)).ToArray();
         Assert.Equal(Enumerable.Range(0, 5).Select(i => i == ability ? 4 : -1), counts);
         Assert.Contains("abilities: " + string.Join(" ", Enumerable.Range(0, 5).Select(i => GameScene.AbilityNames[i] + (i == ability ? " 4" : " locked"))), Host.Show());
         // Once its tutorial is seen, playing the level again grants nothing more.
         Do("click Continue", "back", "click QuitGame");
-        Play(level);
+        PlayLevel(level);
         Assert.Equal(4, (int)UserSettings.instance.GetAbilityCount(ability));
     }
 
@@ -303,7 +303,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void KeepPlayingVideoTiers()
     {
-        Play(17);
+        PlayLevel(17);
         for (int tier = 1; tier <= 3; tier++)
         {
             SpendLastMove();
@@ -333,7 +333,7 @@ public class GameFlowTests : GameTest
     {
         UserSettings.instance.SetAbilityCount(0, 0);
         UserSettings.instance.SetAbilityCount(1, 0);
-        Play(17);
+        PlayLevel(17);
         Do("click BubbleGum", "click MiniWatchVideo");
         Assert.Equal("1/2", Field<Text>(AbilityController.instance, "miniTransactionRVText").text);
         Do("click MiniClose", "click GummyBear");
@@ -343,44 +343,6 @@ public class GameFlowTests : GameTest
         Assert.Equal(0, (int)UserSettings.instance.GetAbilityCount(0));
         Assert.Equal(0, (int)UserSettings.instance.GetAbilityWatchedRVCount());
         Assert.DoesNotContain("MiniTransactionsScreen", Host.Show());
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-        }
-        throw new System.MissingFieldException(name);
-    }
-
-    /// <summary>
-    /// Starts a level from the map's play button after winning every level before it.
-    /// </summary>
-    private static void Play(int level)
-    {
-        for (int won = 1; won < level; won++)
-        {
-            UserSettings.instance.IncreaseActiveLevel(won);
-        }
-        Do("click PlayCurrentLevel", "click ButtonPlay");
-        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
-    }
-
-    /// <summary>
-    /// Replaces the block of a cell with a new one of the given type, as a level file would have
-    /// placed it; the replaced block counts for no goal.
-    /// </summary>
-    private static void Put(int row, int col, int type)
-    {
-        GameObject old = GameManager.instance.Shapes.GetShape(row, col);
-        old.GetComponent<IShape>().DontCheckRequirementWhenDestroy();
-        Object.Destroy(old);
-        GameManager.instance.CreateShape(row, col, type);
     }
 
     /// <summary>
@@ -425,11 +387,6 @@ public class GameFlowTests : GameTest
     private static IEnumerable<int> Destroyed(GameObject[] board)
     {
         return Enumerable.Range(0, 81).Where(i => board[i] == null).ToArray();
-    }
-
-    private static int Code(int row, int col)
-    {
-        return GameManager.instance.Shapes.GetShape(row, col).GetComponent<IShape>().GeneralTypeCode;
     }
 
     private static int[] Goals()

@@ -10,20 +10,20 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class MainMenuTests : GameTest, IDisposable
+public class MainMenuTests : GameTest
 {
     private static readonly string[] abilityGifts = { "BubbleGum", "GummyBear", "Cane", "Lollipop", "Topping" };
 
     private readonly string configFile = FirebaseRemoteConfig.ConfigFile;
     private readonly string[] facebookUser = { FB.LocalUserId, FB.LocalUserName, FB.InviteRecipientIds };
 
-    void IDisposable.Dispose()
+    public override void Dispose()
     {
         FirebaseRemoteConfig.ConfigFile = configFile;
         FB.LocalUserId = facebookUser[0];
         FB.LocalUserName = facebookUser[1];
         FB.InviteRecipientIds = facebookUser[2];
-        Dispose();
+        base.Dispose();
     }
 
     [Fact]
@@ -670,13 +670,5 @@ public class MainMenuTests : GameTest, IDisposable
             : gift == "Booster2" ? user.GetStartBoosterCount(1)
             : gift == "Booster3" ? user.GetStartBoosterCount(2)
             : Math.Max(user.GetAbilityCount(Array.IndexOf(abilityGifts, gift)), 0);
-    }
-
-    private static void Put(int row, int col, int type)
-    {
-        GameObject old = GameManager.instance.Shapes.GetShape(row, col);
-        old.GetComponent<IShape>().DontCheckRequirementWhenDestroy();
-        UnityEngine.Object.Destroy(old);
-        GameManager.instance.CreateShape(row, col, type);
     }
 }
