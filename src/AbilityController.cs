@@ -599,13 +599,13 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         SingletonBehaviour<SoundController>.instance.PlaySound(GameSounds.useRainbowLollipop, 1.6f);
 
         List<Vector2> positions = new List<Vector2>();
-        // Checks every available cell and removes all non-booster tiles of the tapped tile's color
+        // Checks every occupied cell and removes all non-booster tiles of the tapped tile's color
         // at 1.8 s.
         for (int r = 0; r < Constants.Rows; r++)
         {
             for (int c = 0; c < Constants.Columns; c++)
             {
-                if (SingletonBehaviour<LevelManager>.instance.IsPositionAvailable(r, c))
+                if (SingletonBehaviour<GameManager>.instance.Shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied)
                 {
                     IShape currentShape = SingletonBehaviour<GameManager>.instance.Shapes.GetShape(r, c).GetComponent<IShape>();
                     if (!currentShape.IsBooster && currentShape.Type == st)

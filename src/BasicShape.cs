@@ -259,19 +259,19 @@ public class BasicShape : MonoBehaviour, IShape
         }
         else
         {
-            // Group size picks the booster preview icon. 5 or 6 gives icon 1, 7 or 8 gives icon 3,
-            // and any other count gives icon 2.
+            // Group size picks the booster preview icon: 5 or 6 the rocket's (1), 7 or 8 the bomb's
+            // (2), and any other count the colour clearer's (3).
             if (listCount == 5 || listCount == 6)
             {
                 SpriteChangeAnim("booster-1-icon#" + (int)type);
             }
             else if (listCount == 7 || listCount == 8)
             {
-                SpriteChangeAnim("booster-3-icon#" + (int)type);
+                SpriteChangeAnim("booster-2-icon#" + (int)type);
             }
             else
             {
-                SpriteChangeAnim("booster-2-icon#" + (int)type);
+                SpriteChangeAnim("booster-3-icon#" + (int)type);
             }
         }
     }

@@ -59,9 +59,9 @@ public class ChestScript : SingletonBehaviour<ChestScript> {
         // collect resets it to 0.
         chestReward = UserSettings.instance.GetCurrentChestRewardAmount();
         if(chestReward == 0) { 
-            // Rolls a multiple of 5. Example: min 50 and max 100 gives Range(10, 20)*5, which is
-            // 50 to 95; the int Range excludes max/5.
-            chestReward = Random.Range(FirebaseController.instance.GetChestCoinMin() / 5, FirebaseController.instance.GetChestCoinMax() / 5) * 5;
+            // Rolls a multiple of 5. Example: min 50 and max 100 gives Range(10, 21)*5, which is
+            // 50 to 100; the int Range excludes its upper bound.
+            chestReward = Random.Range(FirebaseController.instance.GetChestCoinMin() / 5, FirebaseController.instance.GetChestCoinMax() / 5 + 1) * 5;
             UserSettings.instance.SetCurrentChestRewardAmount(chestReward);
         }
         coinText.text = chestReward+string.Empty;

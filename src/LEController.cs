@@ -440,8 +440,7 @@ public class LEController : SingletonBehaviour<LEController>
         
         int levelNo = int.Parse(levelNoText.text);
         int numberOfMoves = int.Parse(numberOfMovesText.text);
-        // Goal counts are written into the persistent requirements array, so a type set by an
-        // earlier save and not cleared stays in the saved level.
+        requirements = new int[57];
         for (int i = 0; i < 4; i++)
         {
             int intans = 0;

@@ -92,9 +92,9 @@ public class BoardTests : GameTest
         Assert.Equal("booster-1-icon#2", Sprite(6, 1));
         Assert.Equal("Block#5", Sprite(6, 6));
         Assert.Equal("booster-1-icon#2", Sprite(3, 7));
-        Assert.Equal("booster-3-icon#0", Sprite(4, 1));
-        Assert.Equal("booster-3-icon#2", Sprite(0, 7));
-        Assert.Equal("booster-2-icon#5", Sprite(1, 1));
+        Assert.Equal("booster-2-icon#0", Sprite(4, 1));
+        Assert.Equal("booster-2-icon#2", Sprite(0, 7));
+        Assert.Equal("booster-3-icon#5", Sprite(1, 1));
         int[][] taps = { new[] { 6, 0, 28, 29 }, new[] { 6, 6, -1, -1 }, new[] { 3, 6, 28, 29 }, new[] { 3, 0, 30, 30 }, new[] { 0, 6, 30, 30 }, new[] { 0, 0, 36, 36 } };
         foreach (int[] tap in taps)
         {

@@ -185,7 +185,7 @@ public class MainMenuTests : GameTest
         Do("click ButtonChest");
         Assert.True(Shown("ChestOpenScreen"));
         int reward = int.Parse(Text("ChestOpenScreen/BG/CoinAmount"));
-        Assert.InRange(reward, 50, 95);
+        Assert.InRange(reward, 50, 100);
         Assert.Equal(0, reward % 5);
         Assert.Equal((2 * reward).ToString(), Text("ChestOpenScreen/BG/RVCoins"));
         Do("click ChestCollect");
@@ -474,7 +474,7 @@ public class MainMenuTests : GameTest
             UserSettings.instance.SetNumberOfStars(level, 3);
         }
         HashSet<int> rolled = new HashSet<int>();
-        for (int roll = 0; roll < 16; roll++)
+        for (int roll = 0; roll < 24; roll++)
         {
             Press("ButtonChest");
             int reward = int.Parse(Text("ChestOpenScreen/BG/CoinAmount"));
@@ -486,8 +486,8 @@ public class MainMenuTests : GameTest
             Press("ChestOpenClose");
             UserSettings.instance.SetCurrentChestRewardAmount(0);
         }
-        // Defaults 5 to 25: multiples of 5, the maximum excluded.
-        Assert.Equal(new[] { 5, 10, 15, 20 }, rolled.OrderBy(r => r));
+        // Defaults 5 to 25: multiples of 5, both ends included.
+        Assert.Equal(new[] { 5, 10, 15, 20, 25 }, rolled.OrderBy(r => r));
     }
 
     [Fact]
