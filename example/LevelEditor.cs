@@ -3,12 +3,14 @@
 //                             Pick-macaroon-colorless, Pick-macaroon-red, Pick-cupcake-01, Pick-EmptyGridBlock … (every name of LEController's table)
 //   click Cell-ROW-COL        paint a grid cell with the chosen block (row 0 is the bottom row, as on the board)
 //   click Goal1 … Goal4       make the chosen block that goal slot's type
-//   click Save / Load / Play  write Level<LevelNo>.json, read it back, play level <PlayLevelNo>
+//   click Save / Load         write / read Level<LevelNo>.json in the working directory (LEController's own path)
+//   click Play                play level <PlayLevelNo> from Resources/Levels beside the program
 //   type LevelNo N, type Moves N, type Goal1Amount N … Goal4Amount N, type NewBlockTypes 0,1,2,
 //   type ColorChanging 50,51, type ToppingCount N, type PlayLevelNo N
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using B = Build;
 
 public static class LevelEditor
 {
@@ -16,61 +18,66 @@ public static class LevelEditor
 
     public static void Build()
     {
-        Camera camera = global::Build.Add<Camera>("Main Camera");
+        // Its Play button needs the objects the menu keeps, so a session that starts here makes them.
+        if (!GameController.instance)
+        {
+            MainMenu.Persistent();
+        }
+        Camera camera = B.Add<Camera>("Main Camera");
         camera.gameObject.tag = "MainCamera";
         camera.orthographic = true;
         camera.orthographicSize = 5f;
         camera.transform.position = new Vector3(0f, 0f, -10f);
-        global::Build.Add<EventSystem>("EventSystem");
+        B.Add<EventSystem>("EventSystem");
 
-        Canvas canvas = global::Build.Add<Canvas>("Canvas");
+        Canvas canvas = B.Add<Canvas>("Canvas");
         Transform root = canvas.transform;
-        LEController le = global::Build.Add<LEController>("LEController");
+        LEController le = B.Add<LEController>("LEController");
 
-        Transform grid = global::Build.UiNode("Grid", root).transform;
+        Transform grid = B.UiNode("Grid", root).transform;
         for (int i = 0; i < 81; i++)
         {
             int row = i / 9, column = i % 9;
-            Button cell = global::Build.Button("Cell-" + row + "-" + column, grid, null);
+            Button cell = B.Button("Cell-" + row + "-" + column, grid, null);
             ((RectTransform)cell.transform).anchoredPosition = new Vector2(-200f + 50f * column, -200f + 50f * row);
-            global::Build.Image("Image", cell.transform).color = new Color(1f, 1f, 1f, 0f);
+            B.Image("Image", cell.transform).color = new Color(1f, 1f, 1f, 0f);
             GridButtonScript script = cell.gameObject.AddComponent<GridButtonScript>();
-            global::Build.Set(script, "row", row);
-            global::Build.Set(script, "column", column);
+            B.Set(script, "row", row);
+            B.Set(script, "column", column);
         }
 
-        Transform picker = global::Build.UiNode("BlockPicker", root).transform;
+        Transform picker = B.UiNode("BlockPicker", root).transform;
         foreach (var pair in le.BlockTypeNames)
         {
             int id = pair.Key;
-            Button pick = global::Build.Button("Pick-" + pair.Value, picker, () => le.ButtonBlock(id));
+            Button pick = B.Button("Pick-" + pair.Value, picker, () => le.ButtonBlock(id));
             pick.GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Blocks/" + pair.Value);
         }
 
-        Transform goals = global::Build.UiNode("Goals", root).transform;
+        Transform goals = B.UiNode("GoalsPanel", root).transform;
         Image[] reqImages = new Image[4];
         InputField[] reqTexts = new InputField[4];
         for (int i = 0; i < 4; i++)
         {
             int slot = i;
-            reqImages[i] = global::Build.Button("Goal" + (i + 1), goals, () => le.RequirementSet(slot)).GetComponent<Image>();
-            reqTexts[i] = global::Build.Add<InputField>("Goal" + (i + 1) + "Amount", goals);
+            reqImages[i] = B.Button("Goal" + (i + 1), goals, () => le.RequirementSet(slot)).GetComponent<Image>();
+            reqTexts[i] = B.Add<InputField>("Goal" + (i + 1) + "Amount", goals);
         }
 
-        Transform panel = global::Build.UiNode("Panel", root).transform;
-        global::Build.Set(le, "selectedBlockImage", global::Build.Image("SelectedBlock", panel));
-        global::Build.Set(le, "levelNoText", global::Build.Add<InputField>("LevelNo", panel));
-        global::Build.Set(le, "numberOfMovesText", global::Build.Add<InputField>("Moves", panel));
-        global::Build.Set(le, "newBlockTypesText", global::Build.Add<InputField>("NewBlockTypes", panel));
-        global::Build.Set(le, "colorChangingText", global::Build.Add<InputField>("ColorChanging", panel));
-        global::Build.Set(le, "macaronToppingCountText", global::Build.Add<InputField>("ToppingCount", panel));
-        global::Build.Set(le, "playLevelNoText", global::Build.Add<InputField>("PlayLevelNo", panel));
-        global::Build.Set(le, "reqTexts", reqTexts);
-        global::Build.Set(le, "reqImages", reqImages);
-        global::Build.Set(le, "gridParentTransform", grid);
-        global::Build.Button("Save", panel, le.SaveLevel);
-        global::Build.Button("Load", panel, le.LoadLevel);
-        global::Build.Button("Play", panel, le.PlayLevel);
+        Transform panel = B.UiNode("EditorPanel", root).transform;
+        B.Set(le, "selectedBlockImage", B.Image("SelectedBlock", panel));
+        B.Set(le, "levelNoText", B.Add<InputField>("LevelNo", panel));
+        B.Set(le, "numberOfMovesText", B.Add<InputField>("Moves", panel));
+        B.Set(le, "newBlockTypesText", B.Add<InputField>("NewBlockTypes", panel));
+        B.Set(le, "colorChangingText", B.Add<InputField>("ColorChanging", panel));
+        B.Set(le, "macaronToppingCountText", B.Add<InputField>("ToppingCount", panel));
+        B.Set(le, "playLevelNoText", B.Add<InputField>("PlayLevelNo", panel));
+        B.Set(le, "reqTexts", reqTexts);
+        B.Set(le, "reqImages", reqImages);
+        B.Set(le, "gridParentTransform", grid);
+        B.Button("Save", panel, le.SaveLevel);
+        B.Button("Load", panel, le.LoadLevel);
+        B.Button("Play", panel, le.PlayLevel);
 
         // Topping sprites: colourless first, then one set per colour, four counts each.
         string[] fields = { "macaronToppingSprites", "macaronToppingYellowSprites", "macaronToppingBlueSprites", "macaronToppingRedSprites",
@@ -82,7 +89,7 @@ public static class LevelEditor
             {
                 sprites[i] = Resources.Load<Sprite>("Sprites/Blocks/macaroon-" + ToppingColors[f] + "topping-" + (i + 1));
             }
-            global::Build.Set(le, fields[f], sprites);
+            B.Set(le, fields[f], sprites);
         }
     }
 }

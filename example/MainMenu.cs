@@ -423,12 +423,12 @@ public static class MainMenu
     }
 
     /// <summary>
-    /// The objects kept across scene loads, made once, when the menu is first built: "GameController"
+    /// The objects kept across scene loads, made once, when the menu or the editor is first built: "GameController"
     /// (GameController, UserSettings, LevelManager with its frame pieces), "SoundController" (two
     /// AudioSources and its clips), "BGMusicController" (its AudioSource playing the map's clip),
     /// "FirebaseController", "GPGSController", "IronSourceController" and "AdmobController".
     /// </summary>
-    private static void Persistent()
+    public static void Persistent()
     {
         GameObject controller = new GameObject("GameController");
         controller.AddComponent<GameController>();

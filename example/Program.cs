@@ -1,13 +1,14 @@
 using System;
 
 /// <summary>
-/// Starts the game at its main menu, then runs one command per line of standard input.
+/// Starts the game at its main menu (or the scene named by the first argument), then runs one
+/// command per line of standard input.
 /// </summary>
 public static class Program
 {
     public static void Main(string[] args)
     {
-        Host.Boot();
+        Host.Boot(null, args.Length > 0 ? args[0] : "MainMenu");
         Console.Write(Host.Show());
         bool echo = Console.IsInputRedirected;
         string line;
