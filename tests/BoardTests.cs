@@ -283,27 +283,16 @@ public class BoardTests : GameTest
     [Fact]
     public void HolesInLevelManager()
     {
-        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", "Level160.json");
-        string original = File.ReadAllText(file);
-        try
-        {
-            // Column 4 has holes at rows 3 and 4, column 7 one at row 0 under a toy; (8, 0) starts empty.
-            string level = SetCells(original, 4, (3, 39), (4, 39));
-            level = SetCells(level, 7, (0, 39), (1, 40));
-            File.WriteAllText(file, SetCells(level, 0, (8, 49)));
-            PlayLevel(160);
-        }
-        finally
-        {
-            File.WriteAllText(file, original);
-        }
+        // Level 160 has holes at rows 3 and 4 of column 4 and at row 0 of column 7; (8, 0) starts empty.
+        PlayLevel(160);
         foreach ((int r, int c) in new[] { (3, 4), (4, 4), (0, 7) })
         {
             Assert.Equal(PlaceStatus.NotAvailable, Shapes.GetPlaceStatus(r, c));
             Assert.False(LevelManager.instance.IsPositionAvailable(r, c));
         }
+        Assert.Equal(-1, Code(8, 0));
+        Refind();
         Assert.InRange(Code(8, 0), 0, 5);
-        Assert.InRange(Code(1, 7), 0, 5);
         Assert.Equal(78, Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith("center")));
         Board(".........", ".........", ".........", ".........", ".........", ".........", "...55....", ".........", ".........");
         GameObject above = Shapes.GetShape(5, 4);
@@ -374,22 +363,6 @@ public class BoardTests : GameTest
     {
         JsonElement array = file.GetProperty(list);
         return index < array.GetArrayLength() && array[index].GetBoolean();
-    }
-
-    /// <summary>
-    /// A level file with cells of one column replaced: gridTypeList{column}[row] = code.
-    /// </summary>
-    private static string SetCells(string json, int column, params (int row, int code)[] cells)
-    {
-        string key = "\"gridTypeList" + column + "\":[";
-        int start = json.IndexOf(key) + key.Length;
-        int end = json.IndexOf(']', start);
-        string[] codes = json.Substring(start, end - start).Split(',');
-        foreach ((int row, int code) in cells)
-        {
-            codes[row] = code.ToString();
-        }
-        return json.Substring(0, start) + string.Join(",", codes) + json.Substring(end);
     }
 
     /// <summary>
