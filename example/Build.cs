@@ -123,4 +123,63 @@ public static class Build
         }
         return go;
     }
+
+    /// <summary>
+    /// A full-screen popup: "Overlay" dims (and stops taps on) what is behind, "BG" holds the
+    /// content. Created inactive unless told otherwise.
+    /// </summary>
+    public static RectTransform Popup(string name, Transform parent, out RectTransform bg, bool overlay = true)
+    {
+        RectTransform popup = Panel(name, parent, 0f, 0f, Screen.width, Screen.height, false, false);
+        Img("Overlay", popup, 0f, 0f, Screen.width, Screen.height).color = overlay ? new Color(0f, 0f, 0f, 0.6f) : Color.clear;
+        bg = (RectTransform)Img("BG", popup, 0f, 0f, 1000f, 1100f).transform;
+        return popup;
+    }
+
+    public static RectTransform Panel(string name, Transform parent, float x, float y, float w, float h, bool image, bool active = true)
+    {
+        GameObject go = UiNode(name, parent, active);
+        if (image)
+        {
+            go.AddComponent<Image>();
+        }
+        return Place(go.transform, x, y, w, h);
+    }
+
+    public static Image Img(string name, Transform parent, float x, float y, float w, float h, bool active = true)
+    {
+        Image image = Image(name, parent, active);
+        Place(image.transform, x, y, w, h);
+        return image;
+    }
+
+    public static Text Label(string name, Transform parent, string text, float x, float y, bool active = true)
+    {
+        Text label = Text(name, parent, text, active);
+        Place(label.transform, x, y, 300f, 80f);
+        return label;
+    }
+
+    public static Button Btn(string name, Transform parent, UnityAction onClick, float x, float y, float w, float h, bool active = true)
+    {
+        Button button = Button(name, parent, onClick, active);
+        Place(button.transform, x, y, w, h);
+        return button;
+    }
+
+    public static RectTransform Place(Transform t, float x, float y, float w, float h)
+    {
+        RectTransform rt = (RectTransform)t;
+        rt.localPosition = new Vector3(x, y, 0f);
+        rt.sizeDelta = new Vector2(w, h);
+        return rt;
+    }
+
+    public static void Set(object target, params object[] fieldsAndValues)
+    {
+        for (int i = 0; i < fieldsAndValues.Length; i += 2)
+        {
+            Set(target, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
+        }
+    }
 }

@@ -39,44 +39,44 @@ public static class GameScene
         Transform root = canvasRT;
 
         // Top bar: moves, goals, score bar with its stars, settings.
-        RectTransform topBar = Panel("TopBar", root, 0f, 790f, 1080f, 340f, false);
-        Text moves = Label("Moves", topBar, "", -430f, 40f);
-        RectTransform goals = Panel("Goals", topBar, 0f, 60f, 520f, 140f, false);
+        RectTransform topBar = B.Panel("TopBar", root, 0f, 790f, 1080f, 340f, false);
+        Text moves = B.Label("Moves", topBar, "", -430f, 40f);
+        RectTransform goals = B.Panel("Goals", topBar, 0f, 60f, 520f, 140f, false);
         Image[] reqImages = new Image[4];
         Text[] reqAmounts = new Text[4];
         GameObject[] reqTicks = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
-            reqImages[i] = Img("Goal" + i, goals, -195f + 130f * i, 0f, 110f, 110f);
+            reqImages[i] = B.Img("Goal" + i, goals, -195f + 130f * i, 0f, 110f, 110f);
             reqImages[i].color = Color.clear;
-            reqAmounts[i] = Label("Amount", reqImages[i].transform, "", 0f, -50f);
+            reqAmounts[i] = B.Label("Amount", reqImages[i].transform, "", 0f, -50f);
             reqAmounts[i].color = Color.clear;
-            reqTicks[i] = Img("Tick", reqImages[i].transform, 30f, -30f, 40f, 40f, false).gameObject;
+            reqTicks[i] = B.Img("Tick", reqImages[i].transform, 30f, -30f, 40f, 40f, false).gameObject;
         }
         Slider scoreSlider = B.Add<Slider>("ScoreBar", topBar);
-        Place(scoreSlider.transform, 0f, -70f, 300f, 30f);
+        B.Place(scoreSlider.transform, 0f, -70f, 300f, 30f);
         GameObject[] starImages = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            RectTransform holder = Panel("Star" + (i + 1), scoreSlider.transform, -150f + 150f * i, 0f, 40f, 40f, false);
+            RectTransform holder = B.Panel("Star" + (i + 1), scoreSlider.transform, -150f + 150f * i, 0f, 40f, 40f, false);
             if (i == 2)
             {
                 holder.localPosition = new Vector3(112f, 0f, 0f);
             }
-            starImages[i] = Img("Star", holder, 0f, 0f, 40f, 40f, false).gameObject;
+            starImages[i] = B.Img("Star", holder, 0f, 0f, 40f, 40f, false).gameObject;
         }
-        Button settingsButton = Btn("Settings", topBar, ui.ButtonSettings, 460f, 100f, 120f, 120f);
+        Button settingsButton = B.Btn("Settings", topBar, ui.ButtonSettings, 460f, 100f, 120f, 120f);
 
         // The girl's ribbon, whose sibling slot the tutorials move.
-        RectTransform girlRibbon = Panel("GirlRibbon", root, -420f, 600f, 200f, 60f, false);
+        RectTransform girlRibbon = B.Panel("GirlRibbon", root, -420f, 600f, 200f, 60f, false);
         SkeletonGraphic girlIdle = B.Add<SkeletonGraphic>("GirlIdle", girlRibbon);
         SkeletonGraphic girlSad = B.Add<SkeletonGraphic>("GirlSad", girlRibbon, false);
-        Place(girlIdle.transform, 0f, 0f, 150f, 60f);
-        Place(girlSad.transform, 0f, 0f, 150f, 60f);
+        B.Place(girlIdle.transform, 0f, 0f, 150f, 60f);
+        B.Place(girlSad.transform, 0f, 0f, 150f, 60f);
 
         // Bottom bar: the five ability boxes.
-        RectTransform bottomBar = Panel("BottomBar", root, 0f, -800f, 1080f, 300f, false);
-        RectTransform abilityParent = Panel("Abilities", bottomBar, 0f, 0f, 1000f, 200f, false);
+        RectTransform bottomBar = B.Panel("BottomBar", root, 0f, -800f, 1080f, 300f, false);
+        RectTransform abilityParent = B.Panel("Abilities", bottomBar, 0f, 0f, 1000f, 200f, false);
         RectTransform[] abilityButtons = new RectTransform[5];
         Image[] boxImages = new Image[5];
         GameObject[] lockImages = new GameObject[5];
@@ -85,131 +85,131 @@ public static class GameScene
         for (int i = 0; i < 5; i++)
         {
             int type = i;
-            Button box = Btn(AbilityNames[i], abilityParent, () => abilities.ButtonAbility(type), -400f + 200f * i, 0f, 160f, 160f);
+            Button box = B.Btn(AbilityNames[i], abilityParent, () => abilities.ButtonAbility(type), -400f + 200f * i, 0f, 160f, 160f);
             abilityButtons[i] = (RectTransform)box.transform;
             boxImages[i] = box.GetComponent<Image>();
-            lockImages[i] = Img("Lock", box.transform, 0f, 0f, 60f, 60f).gameObject;
-            countTexts[i] = Label("Count", box.transform, "", 50f, -50f);
-            selectAnims[i] = Img("Select", box.transform, 0f, 0f, 170f, 170f, false).gameObject;
+            lockImages[i] = B.Img("Lock", box.transform, 0f, 0f, 60f, 60f).gameObject;
+            countTexts[i] = B.Label("Count", box.transform, "", 50f, -50f);
+            selectAnims[i] = B.Img("Select", box.transform, 0f, 0f, 170f, 170f, false).gameObject;
         }
 
-        Text pointText = Label("PointText", root, "", 0f, 0f, false);
-        GameObject levelComplete = Panel("LevelCompleteAnim", root, 0f, 700f, 600f, 100f, false, false).gameObject;
-        GameObject skip = Btn("Skip", root, ui.ButtonSkip, 0f, -600f, 300f, 100f, false).gameObject;
+        Text pointText = B.Label("PointText", root, "", 0f, 0f, false);
+        GameObject levelComplete = B.Panel("LevelCompleteAnim", root, 0f, 700f, 600f, 100f, false, false).gameObject;
+        GameObject skip = B.Btn("Skip", root, ui.ButtonSkip, 0f, -600f, 300f, 100f, false).gameObject;
 
         // Ability targeting: info lines at the top, the board stays tappable.
-        GameObject abilityOverlay = Panel("AbilityTargetPanel", root, 0f, 650f, 1080f, 120f, false, false).gameObject;
+        GameObject abilityOverlay = B.Panel("AbilityTargetPanel", root, 0f, 650f, 1080f, 120f, false, false).gameObject;
         GameObject[] infoScreens = new GameObject[5];
         for (int i = 0; i < 5; i++)
         {
-            infoScreens[i] = Label("AbilityInfo" + i, abilityOverlay.transform, "Tap a block to use " + AbilityNames[i], 0f, 0f, false).gameObject;
+            infoScreens[i] = B.Label("AbilityInfo" + i, abilityOverlay.transform, "Tap a block to use " + AbilityNames[i], 0f, 0f, false).gameObject;
         }
-        RectTransform unlockInfo = Panel("AbilityLockedPopup", root, 0f, -560f, 700f, 100f, false, false);
+        RectTransform unlockInfo = B.Panel("AbilityLockedPopup", root, 0f, -560f, 700f, 100f, false, false);
         unlockInfo.gameObject.AddComponent<UnlockBoosterInfoScript>();
-        Text unlockText = Label("Text", unlockInfo, "", 0f, 0f);
+        Text unlockText = B.Label("Text", unlockInfo, "", 0f, 0f);
 
         // Topping: pick the colour the tapped block turns into.
-        RectTransform colorSelect = Popup("ColorSelectScreen", root, out RectTransform colorBG);
+        RectTransform colorSelect = B.Popup("ColorSelectScreen", root, out RectTransform colorBG);
         for (int i = 0; i < 6; i++)
         {
             int index = i;
-            Btn("Color" + colourNames[i], colorBG, () => abilities.ButtonAbilityColorSelect(index), -375f + 150f * i, 0f, 130f, 130f);
+            B.Btn("Color" + colourNames[i], colorBG, () => abilities.ButtonAbilityColorSelect(index), -375f + 150f * i, 0f, 130f, 130f);
         }
-        Btn("ColorClose", colorBG, abilities.ButtonAbilityColorSelectClose, 400f, 200f, 100f, 100f);
+        B.Btn("ColorClose", colorBG, abilities.ButtonAbilityColorSelectClose, 400f, 200f, 100f, 100f);
 
         // Buy an ability for coins or videos.
-        RectTransform mini = Popup("MiniTransactionsScreen", root, out RectTransform miniBG);
+        RectTransform mini = B.Popup("MiniTransactionsScreen", root, out RectTransform miniBG);
         GameObject[] miniAbilities = new GameObject[5];
         GameObject[] miniVideos = new GameObject[5];
         for (int i = 0; i < 5; i++)
         {
-            miniAbilities[i] = Img("Mini" + AbilityNames[i], miniBG, 0f, 200f, 200f, 200f, false).gameObject;
-            miniVideos[i] = Img("MiniVideoIcon" + i, miniBG, 200f, -200f, 80f, 80f, false).gameObject;
+            miniAbilities[i] = B.Img("Mini" + AbilityNames[i], miniBG, 0f, 200f, 200f, 200f, false).gameObject;
+            miniVideos[i] = B.Img("MiniVideoIcon" + i, miniBG, 200f, -200f, 80f, 80f, false).gameObject;
         }
-        Text miniCoins = Label("Coins", miniBG, "", 0f, 380f);
-        Text miniPrice = Label("Price", miniBG, "", -200f, -120f);
-        Text miniRV = Label("RVCount", miniBG, "", 200f, -120f);
-        Btn("MiniBuy", miniBG, abilities.ButtonMiniTransactionBuy, -200f, -200f, 250f, 100f);
-        Btn("MiniWatchVideo", miniBG, abilities.ButtonMiniTransactionsWatchVideo, 200f, -300f, 250f, 100f);
-        Btn("MiniShop", miniBG, abilities.ButtonMiniTransactionScreenIAP, 300f, 380f, 100f, 100f);
-        Btn("MiniClose", miniBG, abilities.ButtonMiniTransactionScreenX, 400f, 450f, 100f, 100f);
+        Text miniCoins = B.Label("Coins", miniBG, "", 0f, 380f);
+        Text miniPrice = B.Label("Price", miniBG, "", -200f, -120f);
+        Text miniRV = B.Label("RVCount", miniBG, "", 200f, -120f);
+        B.Btn("MiniBuy", miniBG, abilities.ButtonMiniTransactionBuy, -200f, -200f, 250f, 100f);
+        B.Btn("MiniWatchVideo", miniBG, abilities.ButtonMiniTransactionsWatchVideo, 200f, -300f, 250f, 100f);
+        B.Btn("MiniShop", miniBG, abilities.ButtonMiniTransactionScreenIAP, 300f, 380f, 100f, 100f);
+        B.Btn("MiniClose", miniBG, abilities.ButtonMiniTransactionScreenX, 400f, 450f, 100f, 100f);
 
         // Settings menu under the settings button.
-        RectTransform settings = Panel("SettingsMenu", root, 460f, 400f, 160f, 520f, true, false);
-        Image musicImage = Btn("Music", settings, ui.ButtonSettingsMusic, 0f, 180f, 120f, 120f).GetComponent<Image>();
-        Image sfxImage = Btn("Sound", settings, ui.ButtonSettingsSFX, 0f, 50f, 120f, 120f).GetComponent<Image>();
-        Btn("Shop", settings, ui.IAPScreenOpen, 0f, -80f, 120f, 120f);
-        Btn("SettingsExit", settings, ui.ButtonSettingsExit, 0f, -210f, 120f, 120f);
-        Btn("SettingsClose", settings, ui.ButtonCloseSettings, -120f, 240f, 80f, 80f);
+        RectTransform settings = B.Panel("SettingsMenu", root, 460f, 400f, 160f, 520f, true, false);
+        Image musicImage = B.Btn("Music", settings, ui.ButtonSettingsMusic, 0f, 180f, 120f, 120f).GetComponent<Image>();
+        Image sfxImage = B.Btn("Sound", settings, ui.ButtonSettingsSFX, 0f, 50f, 120f, 120f).GetComponent<Image>();
+        B.Btn("Shop", settings, ui.IAPScreenOpen, 0f, -80f, 120f, 120f);
+        B.Btn("SettingsExit", settings, ui.ButtonSettingsExit, 0f, -210f, 120f, 120f);
+        B.Btn("SettingsClose", settings, ui.ButtonCloseSettings, -120f, 240f, 80f, 80f);
 
-        RectTransform quit = Popup("QuitScreen", root, out RectTransform quitBG);
-        Label("Text", quitBG, "Are you sure you want to quit?", 0f, 100f);
-        Btn("PlayOn", quitBG, ui.ButtonQuitScreenPlayOn, -200f, -150f, 300f, 120f);
-        Btn("QuitGame", quitBG, ui.ButtonQuitScreenQuitGame, 200f, -150f, 300f, 120f);
+        RectTransform quit = B.Popup("QuitScreen", root, out RectTransform quitBG);
+        B.Label("Text", quitBG, "Are you sure you want to quit?", 0f, 100f);
+        B.Btn("PlayOn", quitBG, ui.ButtonQuitScreenPlayOn, -200f, -150f, 300f, 120f);
+        B.Btn("QuitGame", quitBG, ui.ButtonQuitScreenQuitGame, 200f, -150f, 300f, 120f);
 
-        RectTransform outOfMoves = Popup("OutOfMovesScreen", root, out RectTransform outBG, false);
-        Label("Text", outBG, "Out of moves! 5 more moves for 25 coins, or 2 for videos", 0f, 150f);
-        Text outRV = Label("RVCount", outBG, "", 200f, 0f);
-        Btn("KeepPlaying", outBG, ui.ButtonOutOfMovesScreenKeepPlaying, -200f, -100f, 300f, 120f);
-        Btn("WatchVideo", outBG, ui.ButtonOutOfMovesScreenWatchRV, 200f, -100f, 300f, 120f);
-        Btn("EndGame", outBG, ui.ButtonOutOfMovesScreenEndGame, 400f, 300f, 100f, 100f);
+        RectTransform outOfMoves = B.Popup("OutOfMovesScreen", root, out RectTransform outBG, false);
+        B.Label("Text", outBG, "Out of moves! 5 more moves for 25 coins, or 2 for videos", 0f, 150f);
+        Text outRV = B.Label("RVCount", outBG, "", 200f, 0f);
+        B.Btn("KeepPlaying", outBG, ui.ButtonOutOfMovesScreenKeepPlaying, -200f, -100f, 300f, 120f);
+        B.Btn("WatchVideo", outBG, ui.ButtonOutOfMovesScreenWatchRV, 200f, -100f, 300f, 120f);
+        B.Btn("EndGame", outBG, ui.ButtonOutOfMovesScreenEndGame, 400f, 300f, 100f, 100f);
 
-        RectTransform success = Popup("SuccessScreen", root, out RectTransform successBG);
+        RectTransform success = B.Popup("SuccessScreen", root, out RectTransform successBG);
         RectTransform[] successStars = new RectTransform[3];
         for (int i = 0; i < 3; i++)
         {
-            successStars[i] = (RectTransform)Img("Star" + (i + 1), successBG, -200f + 200f * i, 300f, 150f, 150f, false).transform;
+            successStars[i] = (RectTransform)B.Img("Star" + (i + 1), successBG, -200f + 200f * i, 300f, 150f, 150f, false).transform;
         }
-        Text successLevel = Label("Level", successBG, "", 0f, 450f);
-        Text successScore = Label("Score", successBG, "", 0f, 150f);
+        Text successLevel = B.Label("Level", successBG, "", 0f, 450f);
+        Text successScore = B.Label("Score", successBG, "", 0f, 150f);
         Image[] successGoals = GoalRow(successBG, false);
-        Btn("SuccessContinue", successBG, ui.ButtonSuccessScreenContinue, 0f, -300f, 350f, 120f);
-        Btn("SuccessClose", successBG, ui.ButtonSuccessScreenX, 400f, 450f, 100f, 100f);
+        B.Btn("SuccessContinue", successBG, ui.ButtonSuccessScreenContinue, 0f, -300f, 350f, 120f);
+        B.Btn("SuccessClose", successBG, ui.ButtonSuccessScreenX, 400f, 450f, 100f, 100f);
 
-        RectTransform fail = Popup("FailScreen", root, out RectTransform failBG);
-        Text failLevel = Label("Level", failBG, "", 0f, 450f);
-        Text failScore = Label("Score", failBG, "", 0f, 150f);
+        RectTransform fail = B.Popup("FailScreen", root, out RectTransform failBG);
+        Text failLevel = B.Label("Level", failBG, "", 0f, 450f);
+        Text failScore = B.Label("Score", failBG, "", 0f, 150f);
         Image[] failGoals = GoalRow(failBG, true);
-        Btn("TryAgain", failBG, ui.ButtonFailScreenTryAgain, 0f, -300f, 350f, 120f);
-        Btn("FailClose", failBG, ui.ButtonFailScreenX, 400f, 450f, 100f, 100f);
+        B.Btn("TryAgain", failBG, ui.ButtonFailScreenTryAgain, 0f, -300f, 350f, 120f);
+        B.Btn("FailClose", failBG, ui.ButtonFailScreenX, 400f, 450f, 100f, 100f);
 
         // Coin shop.
-        RectTransform iap = Popup("IAPScreen", root, out RectTransform iapBG);
+        RectTransform iap = B.Popup("IAPScreen", root, out RectTransform iapBG);
         IAPScript shop = iap.gameObject.AddComponent<IAPScript>();
-        Text iapCoins = Label("Coins", iapBG, "", 0f, 450f);
-        Btn("IAPClose", iapBG, shop.ButtonClose, 400f, 450f, 100f, 100f);
-        Btn("Buy30Coins", iapBG, shop.ButtonPurchase30Golds, -250f, 300f, 400f, 100f);
-        Btn("Buy100Coins", iapBG, shop.ButtonPurchase100Golds, -250f, 180f, 400f, 100f);
-        Btn("Buy200Coins", iapBG, shop.ButtonPurchase200Golds, -250f, 60f, 400f, 100f);
-        Btn("Buy500Coins", iapBG, shop.ButtonPurchase500Golds, -250f, -60f, 400f, 100f);
-        Btn("Buy1000Coins", iapBG, shop.ButtonPurchase1000Golds, -250f, -180f, 400f, 100f);
-        Btn("BeginnersBundle", iapBG, shop.ButtonPurchaseBeginnersBundle, 250f, 300f, 400f, 100f);
-        Btn("SugarBundle", iapBG, shop.ButtonPurchaseSugarBundle, 250f, 180f, 400f, 100f);
-        Btn("SweetBundle", iapBG, shop.ButtonPurchaseSweetBundle, 250f, 60f, 400f, 100f);
-        Btn("DelightBundle", iapBG, shop.ButtonPurchaseDelightBundle, 250f, -60f, 400f, 100f);
-        Btn("DeliciousBundle", iapBG, shop.ButtonPurchaseDeliciousBundle, 250f, -180f, 400f, 100f);
+        Text iapCoins = B.Label("Coins", iapBG, "", 0f, 450f);
+        B.Btn("IAPClose", iapBG, shop.ButtonClose, 400f, 450f, 100f, 100f);
+        B.Btn("Buy30Coins", iapBG, shop.ButtonPurchase30Golds, -250f, 300f, 400f, 100f);
+        B.Btn("Buy100Coins", iapBG, shop.ButtonPurchase100Golds, -250f, 180f, 400f, 100f);
+        B.Btn("Buy200Coins", iapBG, shop.ButtonPurchase200Golds, -250f, 60f, 400f, 100f);
+        B.Btn("Buy500Coins", iapBG, shop.ButtonPurchase500Golds, -250f, -60f, 400f, 100f);
+        B.Btn("Buy1000Coins", iapBG, shop.ButtonPurchase1000Golds, -250f, -180f, 400f, 100f);
+        B.Btn("BeginnersBundle", iapBG, shop.ButtonPurchaseBeginnersBundle, 250f, 300f, 400f, 100f);
+        B.Btn("SugarBundle", iapBG, shop.ButtonPurchaseSugarBundle, 250f, 180f, 400f, 100f);
+        B.Btn("SweetBundle", iapBG, shop.ButtonPurchaseSweetBundle, 250f, 60f, 400f, 100f);
+        B.Btn("DelightBundle", iapBG, shop.ButtonPurchaseDelightBundle, 250f, -60f, 400f, 100f);
+        B.Btn("DeliciousBundle", iapBG, shop.ButtonPurchaseDeliciousBundle, 250f, -180f, 400f, 100f);
 
         // Tutorials: the message box with its continue button, and the arrow at the goals.
-        RectTransform messageBox = Panel("TutorialMessageBox", root, 0f, -640f, 900f, 240f, true, false);
-        Text messageText = Label("Text", messageBox, "", 0f, 30f);
+        RectTransform messageBox = B.Panel("TutorialMessageBox", root, 0f, -640f, 900f, 240f, true, false);
+        Text messageText = B.Label("Text", messageBox, "", 0f, 30f);
         ((RectTransform)messageText.transform).sizeDelta = new Vector2(800f, 200f);
-        GameObject continueButton = Btn("Continue", messageBox, tutorial.ButtonContinue, 0f, -80f, 300f, 90f, false).gameObject;
-        RectTransform arrowRT = Panel("TutorialArrow", root, 0f, 700f, 80f, 80f, true, false);
+        GameObject continueButton = B.Btn("Continue", messageBox, tutorial.ButtonContinue, 0f, -80f, 300f, 90f, false).gameObject;
+        RectTransform arrowRT = B.Panel("TutorialArrow", root, 0f, 700f, 80f, 80f, true, false);
         arrowRT.gameObject.AddComponent<TutorialArrowMovement>();
         B.Set(arrowRT.GetComponent<TutorialArrowMovement>(), "canvas", canvas);
 
         // The level's intro banner with its goals; it slides in and away by itself.
-        RectTransform intro = Popup("LevelStartScreen", root, out RectTransform introBG);
+        RectTransform intro = B.Popup("LevelStartScreen", root, out RectTransform introBG);
         intro.gameObject.SetActive(true);
         intro.gameObject.AddComponent<LevelStartingScreenScript>();
         Image[] startGoals = new Image[4];
         for (int i = 0; i < 4; i++)
         {
-            startGoals[i] = Img("Goal" + i, introBG, -195f + 130f * i, 0f, 110f, 110f, false);
-            Label("Text", startGoals[i].transform, "", 0f, -60f);
+            startGoals[i] = B.Img("Goal" + i, introBG, -195f + 130f * i, 0f, 110f, 110f, false);
+            B.Label("Text", startGoals[i].transform, "", 0f, -60f);
         }
 
-        Set(gameManager,
+        B.Set(gameManager,
             "movesText", moves,
             "remainingMovesAnimPrefab", Prefabs.Asset("RemainingMovesAnim"),
             "levelCompleteAnim", levelComplete,
@@ -222,7 +222,7 @@ public static class GameScene
         {
             arrows[i] = Prefabs.Asset("DestroyATypeArrow#" + i);
         }
-        Set(boosters,
+        B.Set(boosters,
             "horizontalBoosterPrefab", Prefabs.Asset("HorizontalBoosterAnim"),
             "horizontalBigBoosterPrefab", Prefabs.Asset("HorizontalBigBoosterAnim"),
             "destroyATypeStartAnimPrefab", Prefabs.Asset("DestroyATypeStartAnim"),
@@ -235,7 +235,7 @@ public static class GameScene
         {
             abilityAnims[i] = Prefabs.Asset("AbilityAnim#" + i);
         }
-        Set(abilities,
+        B.Set(abilities,
             "abilityColorSelectScreen", colorSelect.gameObject,
             "abilityOverlay", abilityOverlay,
             "coinText", miniCoins,
@@ -254,7 +254,7 @@ public static class GameScene
             "abilityBoxSelectAnimations", selectAnims,
             "abilityAnimationPrefabs", abilityAnims);
 
-        Set(requirements,
+        B.Set(requirements,
             "reqImages", reqImages,
             "reqAmountTexts", reqAmounts,
             "startScreenReqImages", startGoals,
@@ -266,7 +266,7 @@ public static class GameScene
             "UIBlockPrefab", Prefabs.Asset("UIBlock"),
             "CollectedToGoalSpinePrefab", Prefabs.Asset("CollectedToGoalSpine"));
 
-        Set(ui,
+        B.Set(ui,
             "settingsMenu", settings.gameObject,
             "quitScreen", quit.gameObject,
             "outOfMovesScreen", outOfMoves.gameObject,
@@ -290,7 +290,7 @@ public static class GameScene
         musicImage.sprite = Resources.Load<Sprite>("Sprites/UI/music-on");
         sfxImage.sprite = Resources.Load<Sprite>("Sprites/UI/sound-on");
 
-        Set(tutorial,
+        B.Set(tutorial,
             "canvasRT", canvasRT,
             "topBar", topBar,
             "bottomBar", bottomBar,
@@ -314,72 +314,14 @@ public static class GameScene
         Image[] goals = new Image[4];
         for (int i = 0; i < 4; i++)
         {
-            goals[i] = Img("Goal" + i, parent, -195f + 130f * i, 0f, 110f, 110f, false);
+            goals[i] = B.Img("Goal" + i, parent, -195f + 130f * i, 0f, 110f, 110f, false);
             if (marks)
             {
-                Img("Cross", goals[i].transform, 30f, -30f, 40f, 40f, false);
-                Img("Tick", goals[i].transform, 30f, -30f, 40f, 40f, false);
+                B.Img("Cross", goals[i].transform, 30f, -30f, 40f, 40f, false);
+                B.Img("Tick", goals[i].transform, 30f, -30f, 40f, 40f, false);
             }
         }
         return goals;
     }
 
-    /// <summary>
-    /// A full-screen popup: "Overlay" dims (and stops taps on) what is behind, "BG" holds the
-    /// content. Created inactive unless told otherwise.
-    /// </summary>
-    private static RectTransform Popup(string name, Transform parent, out RectTransform bg, bool overlay = true)
-    {
-        RectTransform popup = Panel(name, parent, 0f, 0f, Screen.width, Screen.height, false, false);
-        Img("Overlay", popup, 0f, 0f, Screen.width, Screen.height).color = overlay ? new Color(0f, 0f, 0f, 0.6f) : Color.clear;
-        bg = (RectTransform)Img("BG", popup, 0f, 0f, 1000f, 1100f).transform;
-        return popup;
-    }
-
-    private static RectTransform Panel(string name, Transform parent, float x, float y, float w, float h, bool image, bool active = true)
-    {
-        GameObject go = B.UiNode(name, parent, active);
-        if (image)
-        {
-            go.AddComponent<Image>();
-        }
-        return Place(go.transform, x, y, w, h);
-    }
-
-    private static Image Img(string name, Transform parent, float x, float y, float w, float h, bool active = true)
-    {
-        Image image = B.Image(name, parent, active);
-        Place(image.transform, x, y, w, h);
-        return image;
-    }
-
-    private static Text Label(string name, Transform parent, string text, float x, float y, bool active = true)
-    {
-        Text label = B.Text(name, parent, text, active);
-        Place(label.transform, x, y, 300f, 80f);
-        return label;
-    }
-
-    private static Button Btn(string name, Transform parent, UnityEngine.Events.UnityAction onClick, float x, float y, float w, float h, bool active = true)
-    {
-        Button button = B.Button(name, parent, onClick, active);
-        Place(button.transform, x, y, w, h);
-        return button;
-    }
-
-    private static RectTransform Place(Transform t, float x, float y, float w, float h)
-    {
-        RectTransform rt = (RectTransform)t;
-        rt.localPosition = new Vector3(x, y, 0f);
-        rt.sizeDelta = new Vector2(w, h);
-        return rt;
-    }
-
-    private static void Set(object target, params object[] fieldsAndValues)
-    {
-        for (int i = 0; i < fieldsAndValues.Length; i += 2)
-        {
-            B.Set(target, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
-        }
-    }
 }

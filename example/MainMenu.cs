@@ -73,30 +73,30 @@ public static class MainMenu
         root.position = new Vector3(w / 2f, h / 2f, 0f);
 
         // 0: the level map, level 1 at the bottom.
-        RectTransform map = Panel("Map", root, 0f, 0f, w, h, false);
+        RectTransform map = B.Panel("Map", root, 0f, 0f, w, h, false);
         ScrollRect scroll = map.gameObject.AddComponent<ScrollRect>();
-        RectTransform viewport = Panel("Viewport", map, 0f, 0f, w, h, false);
-        RectTransform content = Panel("Content", viewport, 0f, -h / 2f, w, 300f + LevelSpacing * Constants.NumberOfLevels, false);
+        RectTransform viewport = B.Panel("Viewport", map, 0f, 0f, w, h, false);
+        RectTransform content = B.Panel("Content", viewport, 0f, -h / 2f, w, 300f + LevelSpacing * Constants.NumberOfLevels, false);
         content.pivot = new Vector2(0.5f, 0f);
         scroll.content = content;
         scroll.viewport = viewport;
         scroll.horizontal = false;
         scroll.vertical = true;
         ScrollViewScript scrollScript = map.gameObject.AddComponent<ScrollViewScript>();
-        Set(scrollScript, "scrollRect", scroll);
+        B.Set(scrollScript, "scrollRect", scroll);
         scrollScript._MaskTransform = viewport;
 
-        Img("Mill", content, -380f, 700f, 200f, 200f).gameObject.AddComponent<MillRotate>();
+        B.Img("Mill", content, -380f, 700f, 200f, 200f).gameObject.AddComponent<MillRotate>();
         SkeletonGraphic mapGirl = B.Add<SkeletonGraphic>("MapGirl", content);
-        Place(mapGirl.transform, 380f, 400f, 200f, 300f);
-        Set(mapGirl.gameObject.AddComponent<AnimRandomPlay>(), "animationName", "animation");
+        B.Place(mapGirl.transform, 380f, 400f, 200f, 300f);
+        B.Set(mapGirl.gameObject.AddComponent<AnimRandomPlay>(), "animationName", "animation");
 
-        Image avatar = Img("Avatar", content, 0f, 0f, 150f, 150f);
-        Set(avatar.gameObject.AddComponent<AvatarScript>(), "rt", avatar.transform);
+        Image avatar = B.Img("Avatar", content, 0f, 0f, 150f, 150f);
+        B.Set(avatar.gameObject.AddComponent<AvatarScript>(), "rt", avatar.transform);
         RawImage picture = B.Add<RawImage>("ProfilePicture", avatar.transform);
-        Place(picture.transform, 0f, 0f, 120f, 120f);
+        B.Place(picture.transform, 0f, 0f, 120f, 120f);
         SkeletonGraphic activeLevelAnim = B.Add<SkeletonGraphic>("ActiveLevelAnim", content);
-        Place(activeLevelAnim.transform, 0f, 0f, 180f, 180f);
+        B.Place(activeLevelAnim.transform, 0f, 0f, 180f, 180f);
 
         Sprite[] starSprites = new Sprite[4];
         for (int i = 0; i < starSprites.Length; i++)
@@ -107,9 +107,9 @@ public static class MainMenu
         for (int n = 1; n <= Constants.NumberOfLevels; n++)
         {
             int level = n;
-            Button button = Btn("Level" + n, content, () => ui.ButtonLevel(level), zigzag[n % 4], 150f + LevelSpacing * (n - 1), 140f, 140f);
-            Label("Text", button.transform, n.ToString(), 0f, 0f).gameObject.AddComponent<Outline>();
-            Set(button.gameObject.AddComponent<LevelButtonScript>(),
+            Button button = B.Btn("Level" + n, content, () => ui.ButtonLevel(level), zigzag[n % 4], 150f + LevelSpacing * (n - 1), 140f, 140f);
+            B.Label("Text", button.transform, n.ToString(), 0f, 0f).gameObject.AddComponent<Outline>();
+            B.Set(button.gameObject.AddComponent<LevelButtonScript>(),
                 "levelNo", n,
                 "notPassedSprite", Sprite("level-button-locked"),
                 "starSprites", starSprites,
@@ -121,65 +121,65 @@ public static class MainMenu
         activeLevelAnim.transform.SetAsLastSibling();
 
         // 1: top bar. 2: the button for the level reached.
-        RectTransform topPanel = Panel("TopPanel", root, 0f, 860f, w, 200f, false);
-        Text coinText = Label("Coins", topPanel, "", -250f, 0f);
-        Button coinButton = Btn("ButtonCoins", topPanel, ui.ButtonIap, -400f, 0f, 120f, 120f);
-        Btn("ButtonSettings", topPanel, ui.ButtonSettings, 440f, 0f, 120f, 120f);
-        Btn("ButtonLeaderboard", topPanel, ui.ButtonLeaderboard, 300f, 0f, 120f, 120f);
-        Btn("ButtonAchievements", topPanel, () => GPGSController.instance.ShowAchievement(), 160f, 0f, 120f, 120f);
-        Btn("PlayCurrentLevel", root, () => ui.ButtonLevel(0), 0f, -800f, 360f, 140f);
+        RectTransform topPanel = B.Panel("TopPanel", root, 0f, 860f, w, 200f, false);
+        Text coinText = B.Label("Coins", topPanel, "", -250f, 0f);
+        Button coinButton = B.Btn("ButtonCoins", topPanel, ui.ButtonIap, -400f, 0f, 120f, 120f);
+        B.Btn("ButtonSettings", topPanel, ui.ButtonSettings, 440f, 0f, 120f, 120f);
+        B.Btn("ButtonLeaderboard", topPanel, ui.ButtonLeaderboard, 300f, 0f, 120f, 120f);
+        B.Btn("ButtonAchievements", topPanel, () => GPGSController.instance.ShowAchievement(), 160f, 0f, 120f, 120f);
+        B.Btn("PlayCurrentLevel", root, () => ui.ButtonLevel(0), 0f, -800f, 360f, 140f);
 
         // 3 and 4: the wheel and the chest, the sibling slots TutorialMainmenu puts them back to.
-        RectTransform wheelPanel = Panel("CandyWheelPanel", root, -420f, -600f, 180f, 220f, false);
-        Button wheelButton = Btn("ButtonCandyWheel", wheelPanel, ui.ButtonCandyWheel, 0f, 20f, 180f, 180f);
-        Text wheelTimer = Label("WheelTimer", wheelPanel, "", 0f, -90f);
-        Set(wheelTimer.gameObject.AddComponent<CandyWheelTimerScript>(), "wheelButton", wheelButton);
-        RectTransform chestPanel = Panel("ChestPanel", root, 420f, -600f, 180f, 220f, false);
-        Text chestText = Label("ChestStars", chestPanel, "", 0f, -90f);
+        RectTransform wheelPanel = B.Panel("CandyWheelPanel", root, -420f, -600f, 180f, 220f, false);
+        Button wheelButton = B.Btn("ButtonCandyWheel", wheelPanel, ui.ButtonCandyWheel, 0f, 20f, 180f, 180f);
+        Text wheelTimer = B.Label("WheelTimer", wheelPanel, "", 0f, -90f);
+        B.Set(wheelTimer.gameObject.AddComponent<CandyWheelTimerScript>(), "wheelButton", wheelButton);
+        RectTransform chestPanel = B.Panel("ChestPanel", root, 420f, -600f, 180f, 220f, false);
+        Text chestText = B.Label("ChestStars", chestPanel, "", 0f, -90f);
         ChestScript chest = chestText.gameObject.AddComponent<ChestScript>();
-        Btn("ButtonChest", chestPanel, chest.ButtonChest, 0f, 20f, 180f, 180f);
+        B.Btn("ButtonChest", chestPanel, chest.ButtonChest, 0f, 20f, 180f, 180f);
 
         // 5: side bar, slid off the left edge until a tab opens one of its panels.
-        Button sideClose = Btn("SidePanelClose", root, null, 0f, 0f, w, h);
+        Button sideClose = B.Btn("SidePanelClose", root, null, 0f, 0f, w, h);
         sideClose.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-        RectTransform side = Panel("SideBar", root, -w / 2f - 350f, 0f, 700f, h, true);
+        RectTransform side = B.Panel("SideBar", root, -w / 2f - 350f, 0f, 700f, h, true);
         UISidePanel sidePanel = side.gameObject.AddComponent<UISidePanel>();
         sideClose.onClick.AddListener(sidePanel.ClosePanel);
-        GameObject sideSettings = Panel("SideSettings", side, 0f, 0f, 700f, h, false, false).gameObject;
-        Button sideLogin = Btn("SideFacebookLogin", sideSettings.transform, sidePanel.ButtonFacebookLogin, 0f, 600f, 400f, 120f);
+        GameObject sideSettings = B.Panel("SideSettings", side, 0f, 0f, 700f, h, false, false).gameObject;
+        Button sideLogin = B.Btn("SideFacebookLogin", sideSettings.transform, sidePanel.ButtonFacebookLogin, 0f, 600f, 400f, 120f);
         sideLogin.onClick.AddListener(() => sidePanel.CheckFacebookLoggedIn(false));
-        Text sideLoginText = Label("Text", sideLogin.transform, "Connect", 0f, 0f);
-        GameObject loggedIn = Panel("FacebookLoggedIn", sideSettings.transform, 0f, 350f, 600f, 300f, false, false).gameObject;
-        Btn("SideFacebookInvite", loggedIn.transform, sidePanel.ButtonFacebookInvite, 0f, 0f, 400f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
-        GameObject girlImage = Img("GirlImage", sideSettings.transform, 0f, 300f, 300f, 300f).gameObject;
-        Button notification = Btn("SideNotification", sideSettings.transform, ui.ButtonSettingsNotification, 0f, -200f, 400f, 120f);
-        Btn("SideSupport", sideSettings.transform, ui.ButtonSettingsSupport, 0f, -750f, 400f, 120f);
-        GameObject sideLeaderboards = Panel("SideLeaderboards", side, 0f, 0f, 700f, h, false, false).gameObject;
-        RectTransform leaderboardContent = Panel("LeaderboardContent", sideLeaderboards.transform, 0f, 100f, 650f, 1200f, false);
-        Btn("SideLeaderboard", sideLeaderboards.transform, ui.ButtonLeaderboard, -160f, -700f, 300f, 120f);
-        Btn("SideAchievements", sideLeaderboards.transform, () => GPGSController.instance.ShowAchievement(), 160f, -700f, 300f, 120f);
-        Button settingsTab = Btn("SideTabSettings", side, () => sidePanel.OpenPanel(0), 400f, 300f, 100f, 150f);
+        Text sideLoginText = B.Label("Text", sideLogin.transform, "Connect", 0f, 0f);
+        GameObject loggedIn = B.Panel("FacebookLoggedIn", sideSettings.transform, 0f, 350f, 600f, 300f, false, false).gameObject;
+        B.Btn("SideFacebookInvite", loggedIn.transform, sidePanel.ButtonFacebookInvite, 0f, 0f, 400f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
+        GameObject girlImage = B.Img("GirlImage", sideSettings.transform, 0f, 300f, 300f, 300f).gameObject;
+        Button notification = B.Btn("SideNotification", sideSettings.transform, ui.ButtonSettingsNotification, 0f, -200f, 400f, 120f);
+        B.Btn("SideSupport", sideSettings.transform, ui.ButtonSettingsSupport, 0f, -750f, 400f, 120f);
+        GameObject sideLeaderboards = B.Panel("SideLeaderboards", side, 0f, 0f, 700f, h, false, false).gameObject;
+        RectTransform leaderboardContent = B.Panel("LeaderboardContent", sideLeaderboards.transform, 0f, 100f, 650f, 1200f, false);
+        B.Btn("SideLeaderboard", sideLeaderboards.transform, ui.ButtonLeaderboard, -160f, -700f, 300f, 120f);
+        B.Btn("SideAchievements", sideLeaderboards.transform, () => GPGSController.instance.ShowAchievement(), 160f, -700f, 300f, 120f);
+        Button settingsTab = B.Btn("SideTabSettings", side, () => sidePanel.OpenPanel(0), 400f, 300f, 100f, 150f);
         settingsTab.onClick.AddListener(() => sidePanel.CheckFacebookLoggedIn(false));
-        Btn("SideTabLeaderboard", side, () => sidePanel.OpenPanel(1), 400f, 120f, 100f, 150f);
+        B.Btn("SideTabLeaderboard", side, () => sidePanel.OpenPanel(1), 400f, 120f, 100f, 150f);
 
         // Birds fly across the screen in screen pixels.
-        Set(Img("BlueBird", root, -w / 2f - 100f, 300f, 80f, 60f).gameObject.AddComponent<BirdMovement>(), "isBlue", true);
-        Set(Img("PinkBird", root, w / 2f + 100f, 500f, 80f, 60f).gameObject.AddComponent<BirdMovement>(), "isBlue", false);
+        B.Set(B.Img("BlueBird", root, -w / 2f - 100f, 300f, 80f, 60f).gameObject.AddComponent<BirdMovement>(), "isBlue", true);
+        B.Set(B.Img("PinkBird", root, w / 2f + 100f, 500f, 80f, 60f).gameObject.AddComponent<BirdMovement>(), "isBlue", false);
 
         // Level start screen.
-        RectTransform startScreen = Popup("StartScreen", root, out RectTransform startBG);
+        RectTransform startScreen = B.Popup("StartScreen", root, out RectTransform startBG);
         startScreen.gameObject.AddComponent<Animator>();
-        Text levelText = Label("LevelText", startBG, "", 0f, 450f);
+        Text levelText = B.Label("LevelText", startBG, "", 0f, 450f);
         GameObject[] stars = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            stars[i] = Img("Star" + (i + 1), startBG, -200f + 200f * i, 300f, 150f, 150f, false).gameObject;
+            stars[i] = B.Img("Star" + (i + 1), startBG, -200f + 200f * i, 300f, 150f, 150f, false).gameObject;
         }
         Image[] goals = new Image[4];
         for (int i = 0; i < 4; i++)
         {
-            goals[i] = Img("Goal" + (i + 1), startBG, -195f + 130f * i, 100f, 110f, 110f, false);
-            Label("Amount", goals[i].transform, "", 0f, -60f);
+            goals[i] = B.Img("Goal" + (i + 1), startBG, -195f + 130f * i, 100f, 110f, 110f, false);
+            B.Label("Amount", goals[i].transform, "", 0f, -60f);
         }
         GameObject[] boosterLocks = new GameObject[3];
         GameObject[] boosterSelected = new GameObject[3];
@@ -188,29 +188,29 @@ public static class MainMenu
         {
             int index = i;
             // The lock's parent holds the background the locked sprite replaces.
-            Image booster = Img("Booster" + (i + 1), startBG, -250f + 250f * i, -150f, 180f, 180f);
+            Image booster = B.Img("Booster" + (i + 1), startBG, -250f + 250f * i, -150f, 180f, 180f);
             booster.sprite = Sprite("start-booster-bg");
-            Btn("StartBooster" + (i + 1), booster.transform, () => ui.ButtonStartBooster(index), 0f, 0f, 180f, 180f).GetComponent<Image>().color = Color.clear;
-            Label("Name", booster.transform, "booster " + (i + 1), 0f, 110f);
-            boosterLocks[i] = Img("Lock", booster.transform, 0f, 0f, 80f, 80f, false).gameObject;
-            Label("Text", boosterLocks[i].transform, "locked", 0f, 0f);
-            boosterSelected[i] = Img("Selected", booster.transform, 50f, -50f, 60f, 60f, false).gameObject;
-            Label("Text", boosterSelected[i].transform, "selected", 0f, 0f);
-            boosterCounts[i] = Label("Count", booster.transform, "", 50f, -50f);
+            B.Btn("StartBooster" + (i + 1), booster.transform, () => ui.ButtonStartBooster(index), 0f, 0f, 180f, 180f).GetComponent<Image>().color = Color.clear;
+            B.Label("Name", booster.transform, "booster " + (i + 1), 0f, 110f);
+            boosterLocks[i] = B.Img("Lock", booster.transform, 0f, 0f, 80f, 80f, false).gameObject;
+            B.Label("Text", boosterLocks[i].transform, "locked", 0f, 0f);
+            boosterSelected[i] = B.Img("Selected", booster.transform, 50f, -50f, 60f, 60f, false).gameObject;
+            B.Label("Text", boosterSelected[i].transform, "selected", 0f, 0f);
+            boosterCounts[i] = B.Label("Count", booster.transform, "", 50f, -50f);
         }
-        RectTransform tutorialPlace = Panel("TutorialOverlayPlace", startBG, 0f, 0f, 1000f, 1100f, false);
-        Btn("ButtonPlay", startBG, ui.ButtonPlay, 0f, -400f, 350f, 120f);
-        Btn("StartScreenClose", startBG, ui.ButtonStartScreenX, 400f, 450f, 100f, 100f);
-        RectTransform unlockInfo = Panel("UnlockBoosterInfoPopup", root, 0f, -560f, 700f, 100f, true, false);
+        RectTransform tutorialPlace = B.Panel("TutorialOverlayPlace", startBG, 0f, 0f, 1000f, 1100f, false);
+        B.Btn("ButtonPlay", startBG, ui.ButtonPlay, 0f, -400f, 350f, 120f);
+        B.Btn("StartScreenClose", startBG, ui.ButtonStartScreenX, 400f, 450f, 100f, 100f);
+        RectTransform unlockInfo = B.Panel("UnlockBoosterInfoPopup", root, 0f, -560f, 700f, 100f, true, false);
         unlockInfo.gameObject.AddComponent<UnlockBoosterInfoScript>();
-        Label("Text", unlockInfo, "Start boosters unlock at level " + Constants.StartBoosterUnlockLevel, 0f, 0f);
+        B.Label("Text", unlockInfo, "Start boosters unlock at level " + Constants.StartBoosterUnlockLevel, 0f, 0f);
 
         // Candy wheel: the segments turn with the wheel under the pointer's trigger at its top.
-        RectTransform wheelScreen = Popup("CandyWheelScreen", root, out RectTransform wheelBG);
+        RectTransform wheelScreen = B.Popup("CandyWheelScreen", root, out RectTransform wheelBG);
         CandyWheelScript wheelScript = wheelScreen.gameObject.AddComponent<CandyWheelScript>();
         AudioSource wheelSource = wheelScreen.gameObject.AddComponent<AudioSource>();
         wheelSource.clip = Clip("wheel-spin");
-        RectTransform wheel = Panel("Wheel", wheelBG, 0f, 100f, 2f * WheelRadius + 100f, 2f * WheelRadius + 100f, true);
+        RectTransform wheel = B.Panel("Wheel", wheelBG, 0f, 100f, 2f * WheelRadius + 100f, 2f * WheelRadius + 100f, true);
         for (int i = 0; i < WheelSegments.Length; i++)
         {
             float angle = (90f + 45f * i) * Mathf.Deg2Rad;
@@ -219,34 +219,34 @@ public static class MainMenu
             // Nearly touching circles: every stop of the wheel leaves the pointer over one of them.
             segment.AddComponent<CircleCollider2D>().radius = WheelRadius * 0.38f;
         }
-        RectTransform pointer = Panel("Pointer", wheelBG, 0f, 100f + WheelRadius, 40f, 60f, true);
+        RectTransform pointer = B.Panel("Pointer", wheelBG, 0f, 100f + WheelRadius, 40f, 60f, true);
         CircleCollider2D pointerCollider = pointer.gameObject.AddComponent<CircleCollider2D>();
         pointerCollider.radius = 5f;
         pointerCollider.isTrigger = true;
         CandyWheelPointer pointerScript = pointer.gameObject.AddComponent<CandyWheelPointer>();
-        Button spinButton = Btn("ButtonSpin", wheelBG, wheelScript.ButtonSpinWithVideo, 0f, -400f, 300f, 120f);
-        GameObject spinText = Label("SpinText", spinButton.transform, "SPIN", 0f, 0f).gameObject;
-        GameObject spinVideo = Img("SpinVideoIcon", spinButton.transform, 100f, 0f, 60f, 60f).gameObject;
-        Btn("WheelClose", wheelBG, wheelScript.ButtonClose, 400f, 450f, 100f, 100f);
-        RectTransform giftPanel = Panel("Gifts", wheelBG, 0f, 0f, 1000f, 1100f, true, false);
+        Button spinButton = B.Btn("ButtonSpin", wheelBG, wheelScript.ButtonSpinWithVideo, 0f, -400f, 300f, 120f);
+        GameObject spinText = B.Label("SpinText", spinButton.transform, "SPIN", 0f, 0f).gameObject;
+        GameObject spinVideo = B.Img("SpinVideoIcon", spinButton.transform, 100f, 0f, 60f, 60f).gameObject;
+        B.Btn("WheelClose", wheelBG, wheelScript.ButtonClose, 400f, 450f, 100f, 100f);
+        RectTransform giftPanel = B.Panel("Gifts", wheelBG, 0f, 0f, 1000f, 1100f, true, false);
         GameObject[] gifts = new GameObject[WheelSegments.Length];
         Text coinGiftText = null;
         for (int i = 0; i < gifts.Length; i++)
         {
-            gifts[i] = Panel("Gift" + WheelSegments[i], giftPanel, 0f, 150f, 250f, 250f, true, false).gameObject;
-            Img("Image", gifts[i].transform, 0f, 0f, 200f, 200f);
-            Label("x2Text", gifts[i].transform, "x2", 0f, 0f, false);
-            Label("Name", gifts[i].transform, WheelSegments[i], 0f, -130f);
+            gifts[i] = B.Panel("Gift" + WheelSegments[i], giftPanel, 0f, 150f, 250f, 250f, true, false).gameObject;
+            B.Img("Image", gifts[i].transform, 0f, 0f, 200f, 200f);
+            B.Label("x2Text", gifts[i].transform, "x2", 0f, 0f, false);
+            B.Label("Name", gifts[i].transform, WheelSegments[i], 0f, -130f);
             if (WheelSegments[i] == "Coin25")
             {
-                coinGiftText = Label("Amount", gifts[i].transform, "", 0f, -180f);
+                coinGiftText = B.Label("Amount", gifts[i].transform, "", 0f, -180f);
             }
         }
-        Btn("GiftCollect", giftPanel, wheelScript.ButtonCollect, -200f, -250f, 300f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
-        Button gift2x = Btn("Gift2x", giftPanel, wheelScript.ButtonSpinWatchRVFor2x, 200f, -250f, 300f, 120f);
+        B.Btn("GiftCollect", giftPanel, wheelScript.ButtonCollect, -200f, -250f, 300f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
+        Button gift2x = B.Btn("Gift2x", giftPanel, wheelScript.ButtonSpinWatchRVFor2x, 200f, -250f, 300f, 120f);
         gift2x.onClick.AddListener(ui.UpdateCoinTexts);
-        Text giftRVCount = Label("RVCount", giftPanel, "", 200f, -340f);
-        Set(wheelScript,
+        Text giftRVCount = B.Label("RVCount", giftPanel, "", 200f, -340f);
+        B.Set(wheelScript,
             "wheel", wheel.gameObject,
             "pointerScript", pointerScript,
             "gifts", gifts,
@@ -260,19 +260,19 @@ public static class MainMenu
             "coinButton", coinButton.gameObject);
 
         // Star chest: open with its coins, or closed with the stars still needed.
-        RectTransform chestOpen = Popup("ChestOpenScreen", root, out RectTransform chestOpenBG);
-        GameObject coin = Img("Coin", chestOpenBG, 0f, 200f, 200f, 200f, false).gameObject;
-        Text chestCoins = Label("CoinAmount", chestOpenBG, "", 0f, 50f);
-        Btn("ChestCollect", chestOpenBG, chest.ButtonChestOpenCollect, -200f, -250f, 300f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
-        Button chest2x = Btn("Chest2x", chestOpenBG, chest.ButtonChestWatchRVFor2x, 200f, -250f, 300f, 120f);
+        RectTransform chestOpen = B.Popup("ChestOpenScreen", root, out RectTransform chestOpenBG);
+        GameObject coin = B.Img("Coin", chestOpenBG, 0f, 200f, 200f, 200f, false).gameObject;
+        Text chestCoins = B.Label("CoinAmount", chestOpenBG, "", 0f, 50f);
+        B.Btn("ChestCollect", chestOpenBG, chest.ButtonChestOpenCollect, -200f, -250f, 300f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
+        Button chest2x = B.Btn("Chest2x", chestOpenBG, chest.ButtonChestWatchRVFor2x, 200f, -250f, 300f, 120f);
         chest2x.onClick.AddListener(ui.UpdateCoinTexts);
-        Text chestRVCoins = Label("RVCoins", chestOpenBG, "", 200f, -160f);
-        Text chestRVCount = Label("RVCount", chestOpenBG, "", 200f, -340f);
-        Btn("ChestOpenClose", chestOpenBG, chest.ButtonChestOpenX, 400f, 450f, 100f, 100f);
-        RectTransform chestClose = Popup("ChestCloseScreen", root, out RectTransform chestCloseBG);
-        Text chestCloseText = Label("Text", chestCloseBG, "Collect 20 stars to open the STAR CHEST!", 0f, 100f);
-        Btn("ChestCloseClose", chestCloseBG, chest.ButtonChestCloseX, 400f, 450f, 100f, 100f);
-        Set(chest,
+        Text chestRVCoins = B.Label("RVCoins", chestOpenBG, "", 200f, -160f);
+        Text chestRVCount = B.Label("RVCount", chestOpenBG, "", 200f, -340f);
+        B.Btn("ChestOpenClose", chestOpenBG, chest.ButtonChestOpenX, 400f, 450f, 100f, 100f);
+        RectTransform chestClose = B.Popup("ChestCloseScreen", root, out RectTransform chestCloseBG);
+        Text chestCloseText = B.Label("Text", chestCloseBG, "Collect 20 stars to open the STAR CHEST!", 0f, 100f);
+        B.Btn("ChestCloseClose", chestCloseBG, chest.ButtonChestCloseX, 400f, 450f, 100f, 100f);
+        B.Set(chest,
             "chestOpen", chestOpen.gameObject,
             "chestClose", chestClose.gameObject,
             "coin", coin,
@@ -282,10 +282,10 @@ public static class MainMenu
             "coinButton", coinButton.gameObject);
 
         // Coin shop: each purchase button is what a completed purchase calls.
-        RectTransform iap = Popup("IAPScreen", root, out RectTransform iapBG);
+        RectTransform iap = B.Popup("IAPScreen", root, out RectTransform iapBG);
         IAPScript shop = iap.gameObject.AddComponent<IAPScript>();
-        Text iapCoins = Label("Coins", iapBG, "", 0f, 450f);
-        Btn("IAPClose", iapBG, shop.ButtonClose, 400f, 450f, 100f, 100f);
+        Text iapCoins = B.Label("Coins", iapBG, "", 0f, 450f);
+        B.Btn("IAPClose", iapBG, shop.ButtonClose, 400f, 450f, 100f, 100f);
         UnityAction[] purchases =
         {
             shop.ButtonPurchase30Golds, shop.ButtonPurchase100Golds, shop.ButtonPurchase200Golds, shop.ButtonPurchase500Golds, shop.ButtonPurchase1000Golds,
@@ -294,67 +294,67 @@ public static class MainMenu
         string[] purchaseNames = { "Buy30Coins", "Buy100Coins", "Buy200Coins", "Buy500Coins", "Buy1000Coins", "BeginnersBundle", "SugarBundle", "SweetBundle", "DelightBundle", "DeliciousBundle" };
         for (int i = 0; i < purchases.Length; i++)
         {
-            Btn(purchaseNames[i], iapBG, purchases[i], i < 5 ? -250f : 250f, 300f - 120f * (i % 5), 400f, 100f).onClick.AddListener(ui.UpdateCoinTexts);
+            B.Btn(purchaseNames[i], iapBG, purchases[i], i < 5 ? -250f : 250f, 300f - 120f * (i % 5), 400f, 100f).onClick.AddListener(ui.UpdateCoinTexts);
         }
 
         // Settings, support mail and rating.
-        RectTransform settings = Popup("SettingsScreen", root, out RectTransform settingsBG);
-        Image musicImage = Btn("SettingsMusic", settingsBG, ui.ButtonSettingsMusic, -150f, 200f, 150f, 150f).GetComponent<Image>();
-        Image sfxImage = Btn("SettingsSound", settingsBG, ui.ButtonSettingsSFX, 150f, 200f, 150f, 150f).GetComponent<Image>();
-        Btn("SettingsFacebook", settingsBG, ui.ButtonFacebookLogin, 0f, 0f, 400f, 120f);
-        Btn("SettingsSupport", settingsBG, ui.ButtonSettingsSupport, 0f, -150f, 400f, 120f);
-        Btn("SettingsClose", settingsBG, ui.ButtonSettingsX, 400f, 450f, 100f, 100f);
+        RectTransform settings = B.Popup("SettingsScreen", root, out RectTransform settingsBG);
+        Image musicImage = B.Btn("SettingsMusic", settingsBG, ui.ButtonSettingsMusic, -150f, 200f, 150f, 150f).GetComponent<Image>();
+        Image sfxImage = B.Btn("SettingsSound", settingsBG, ui.ButtonSettingsSFX, 150f, 200f, 150f, 150f).GetComponent<Image>();
+        B.Btn("SettingsFacebook", settingsBG, ui.ButtonFacebookLogin, 0f, 0f, 400f, 120f);
+        B.Btn("SettingsSupport", settingsBG, ui.ButtonSettingsSupport, 0f, -150f, 400f, 120f);
+        B.Btn("SettingsClose", settingsBG, ui.ButtonSettingsX, 400f, 450f, 100f, 100f);
         musicImage.sprite = Sprite("music-on");
         sfxImage.sprite = Sprite("sound-on");
         notification.GetComponent<Image>().sprite = Sprite("notification-on");
 
-        RectTransform support = Popup("SupportScreen", root, out RectTransform supportBG);
+        RectTransform support = B.Popup("SupportScreen", root, out RectTransform supportBG);
         InputField replyEmail = Input("SupportEmail", supportBG, 0f, 300f);
         InputField message = Input("SupportMessage", supportBG, 0f, 0f);
-        Btn("SupportSend", supportBG, ui.ButtonSupportScreenSendMail, 0f, -350f, 300f, 120f);
-        Btn("SupportClose", supportBG, ui.ButtonSupportScreenX, 400f, 450f, 100f, 100f);
+        B.Btn("SupportSend", supportBG, ui.ButtonSupportScreenSendMail, 0f, -350f, 300f, 120f);
+        B.Btn("SupportClose", supportBG, ui.ButtonSupportScreenX, 400f, 450f, 100f, 100f);
 
-        RectTransform rate = Popup("RatePanel", root, out RectTransform rateBG);
-        Label("Text", rateBG, "Do you like the game? Rate us!", 0f, 300f);
+        RectTransform rate = B.Popup("RatePanel", root, out RectTransform rateBG);
+        B.Label("Text", rateBG, "Do you like the game? Rate us!", 0f, 300f);
         for (int i = 1; i <= 5; i++)
         {
             int star = i;
-            Btn("ButtonStar" + i, rateBG, () => ui.ButtonRate12345stars(star), -360f + 120f * i, 100f, 110f, 110f).GetComponent<Image>().sprite = Sprite("rate-star-empty");
+            B.Btn("ButtonStar" + i, rateBG, () => ui.ButtonRate12345stars(star), -360f + 120f * i, 100f, 110f, 110f).GetComponent<Image>().sprite = Sprite("rate-star-empty");
         }
-        Btn("RateUs", rateBG, ui.ButtonRatePopupRateUs, 0f, -200f, 300f, 120f);
-        Btn("RateClose", rateBG, ui.ButtonRatePopupX, 400f, 450f, 100f, 100f);
+        B.Btn("RateUs", rateBG, ui.ButtonRatePopupRateUs, 0f, -200f, 300f, 120f);
+        B.Btn("RateClose", rateBG, ui.ButtonRatePopupX, 400f, 450f, 100f, 100f);
 
         // Facebook.
-        RectTransform facebookScreen = Popup("FacebookScreen", root, out RectTransform facebookBG);
-        Btn("FacebookInvite", facebookBG, ui.ButtonFacebookInvite, 0f, 100f, 400f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
-        Btn("FacebookLogOut", facebookBG, ui.ButtonFacebookLogOut, 0f, -100f, 400f, 120f);
-        Btn("FacebookClose", facebookBG, ui.ButtonFacebookScreenX, 400f, 450f, 100f, 100f);
-        RectTransform connected = Popup("FacebookConnectedScreen", root, out RectTransform connectedBG);
-        Label("Text", connectedBG, "Connected to Facebook!", 0f, 100f);
-        Btn("FacebookConnectedContinue", connectedBG, ui.ButtonFacebookConnectedScreenContinue, 0f, -200f, 300f, 120f);
-        RectTransform failed = Popup("FacebookConnectionFailedScreen", root, out RectTransform failedBG);
-        Label("Text", failedBG, "Could not connect to Facebook.", 0f, 100f);
-        Btn("FacebookFailedClose", failedBG, ui.ButtonFacebookConnectionFailedScreenX, 400f, 450f, 100f, 100f);
-        RectTransform inviteCoins = Popup("InviteCoinScreen", root, out RectTransform inviteBG);
-        Text inviteText = Label("Text", inviteBG, "", 0f, 100f);
-        Btn("InviteCollect", inviteBG, facebook.collectInviteCoinScreenCollect, 0f, -200f, 300f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
+        RectTransform facebookScreen = B.Popup("FacebookScreen", root, out RectTransform facebookBG);
+        B.Btn("FacebookInvite", facebookBG, ui.ButtonFacebookInvite, 0f, 100f, 400f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
+        B.Btn("FacebookLogOut", facebookBG, ui.ButtonFacebookLogOut, 0f, -100f, 400f, 120f);
+        B.Btn("FacebookClose", facebookBG, ui.ButtonFacebookScreenX, 400f, 450f, 100f, 100f);
+        RectTransform connected = B.Popup("FacebookConnectedScreen", root, out RectTransform connectedBG);
+        B.Label("Text", connectedBG, "Connected to Facebook!", 0f, 100f);
+        B.Btn("FacebookConnectedContinue", connectedBG, ui.ButtonFacebookConnectedScreenContinue, 0f, -200f, 300f, 120f);
+        RectTransform failed = B.Popup("FacebookConnectionFailedScreen", root, out RectTransform failedBG);
+        B.Label("Text", failedBG, "Could not connect to Facebook.", 0f, 100f);
+        B.Btn("FacebookFailedClose", failedBG, ui.ButtonFacebookConnectionFailedScreenX, 400f, 450f, 100f, 100f);
+        RectTransform inviteCoins = B.Popup("InviteCoinScreen", root, out RectTransform inviteBG);
+        Text inviteText = B.Label("Text", inviteBG, "", 0f, 100f);
+        B.Btn("InviteCollect", inviteBG, facebook.collectInviteCoinScreenCollect, 0f, -200f, 300f, 120f).onClick.AddListener(ui.UpdateCoinTexts);
 
         // Tutorial message, loading screen and terms on top of everything.
-        RectTransform messageBox = Panel("TutorialMessageBox", root, 0f, -250f, 900f, 260f, true, false);
-        Text messageText = Label("Text", messageBox, "", 0f, 30f);
+        RectTransform messageBox = B.Panel("TutorialMessageBox", root, 0f, -250f, 900f, 260f, true, false);
+        Text messageText = B.Label("Text", messageBox, "", 0f, 30f);
         ((RectTransform)messageText.transform).sizeDelta = new Vector2(800f, 200f);
-        Btn("TutorialContinue", messageBox, tutorial.ButtonContinue, 0f, -80f, 300f, 90f);
-        Image loading = Img("LoadingScreen", root, 0f, 0f, w, h, false);
+        B.Btn("TutorialContinue", messageBox, tutorial.ButtonContinue, 0f, -80f, 300f, 90f);
+        Image loading = B.Img("LoadingScreen", root, 0f, 0f, w, h, false);
         loading.color = new Color(1f, 1f, 1f, 0f);
-        RectTransform terms = Popup("TermsScreen", root, out RectTransform termsBG);
+        RectTransform terms = B.Popup("TermsScreen", root, out RectTransform termsBG);
         terms.gameObject.SetActive(true);
         TermsScreenScript termsScript = terms.gameObject.AddComponent<TermsScreenScript>();
-        Label("Text", termsBG, "Please accept the Terms of Service and the Privacy Policy.", 0f, 200f);
-        Btn("TermsOfService", termsBG, termsScript.ButtonTerms, -200f, 0f, 300f, 100f);
-        Btn("PrivacyPolicy", termsBG, termsScript.ButtonPrivacy, 200f, 0f, 300f, 100f);
-        Btn("TermsAccept", termsBG, termsScript.ButtonAccept, 0f, -250f, 300f, 120f);
+        B.Label("Text", termsBG, "Please accept the Terms of Service and the Privacy Policy.", 0f, 200f);
+        B.Btn("TermsOfService", termsBG, termsScript.ButtonTerms, -200f, 0f, 300f, 100f);
+        B.Btn("PrivacyPolicy", termsBG, termsScript.ButtonPrivacy, 200f, 0f, 300f, 100f);
+        B.Btn("TermsAccept", termsBG, termsScript.ButtonAccept, 0f, -250f, 300f, 120f);
 
-        Set(ui,
+        B.Set(ui,
             "coinText", coinText,
             "iapCoinText", iapCoins,
             "iapScreen", iap.gameObject,
@@ -391,7 +391,7 @@ public static class MainMenu
             "notificationOn", Sprite("notification-on"),
             "notificationOff", Sprite("notification-off"));
 
-        Set(sidePanel,
+        B.Set(sidePanel,
             "panels", new[] { sideSettings, sideLeaderboards },
             "closeButtonRT", sideClose.transform,
             "facebookButtonText", sideLoginText,
@@ -404,13 +404,13 @@ public static class MainMenu
             "leaderboardPlacePrefab", Prefabs.Asset("LeaderboardPlace"),
             "leaderboardYourPlacePrefab", Prefabs.Asset("LeaderboardYourPlace"));
 
-        Set(facebook,
+        B.Set(facebook,
             "profilePictureRawImage", picture,
             "girlAvatarPlaceHolder", new Texture2D(122, 122) { name = "girl-avatar" },
             "collectInviteCoinScreen", inviteCoins.gameObject,
             "collectInviteCoinScreenText", inviteText);
 
-        Set(tutorial,
+        B.Set(tutorial,
             "chestButtonTransform", chestPanel,
             "wheelButtonTransform", wheelPanel,
             "tutorialOverlayUIPrefab", Prefabs.Asset("TutorialOverlayUI"),
@@ -440,7 +440,7 @@ public static class MainMenu
         }
 
         SoundController sound = B.Add<SoundController>("SoundController");
-        Set(sound,
+        B.Set(sound,
             "source", sound.gameObject.AddComponent<AudioSource>(),
             "sourceBlockDestroy", sound.gameObject.AddComponent<AudioSource>());
         foreach (FieldInfo field in typeof(SoundController).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
@@ -454,7 +454,7 @@ public static class MainMenu
         BGMusicController music = B.Add<BGMusicController>("BGMusicController");
         AudioSource musicSource = music.gameObject.AddComponent<AudioSource>();
         AudioClip mapClip = Clip("mapClip");
-        Set(music,
+        B.Set(music,
             "source", musicSource,
             "mapClip", mapClip,
             "gamePlayClip", Clip("gamePlayClip"),
@@ -483,65 +483,7 @@ public static class MainMenu
     private static InputField Input(string name, Transform parent, float x, float y)
     {
         InputField field = B.Add<InputField>(name, parent);
-        Place(field.transform, x, y, 700f, 200f);
+        B.Place(field.transform, x, y, 700f, 200f);
         return field;
-    }
-
-    /// <summary>
-    /// A full-screen popup: "Overlay" dims what is behind, "BG" holds the content. Created inactive.
-    /// </summary>
-    private static RectTransform Popup(string name, Transform parent, out RectTransform bg)
-    {
-        RectTransform popup = Panel(name, parent, 0f, 0f, Screen.width, Screen.height, false, false);
-        Img("Overlay", popup, 0f, 0f, Screen.width, Screen.height).color = new Color(0f, 0f, 0f, 0.6f);
-        bg = (RectTransform)Img("BG", popup, 0f, 0f, 1000f, 1100f).transform;
-        return popup;
-    }
-
-    private static RectTransform Panel(string name, Transform parent, float x, float y, float w, float h, bool image, bool active = true)
-    {
-        GameObject go = B.UiNode(name, parent, active);
-        if (image)
-        {
-            go.AddComponent<Image>();
-        }
-        return Place(go.transform, x, y, w, h);
-    }
-
-    private static Image Img(string name, Transform parent, float x, float y, float w, float h, bool active = true)
-    {
-        Image image = B.Image(name, parent, active);
-        Place(image.transform, x, y, w, h);
-        return image;
-    }
-
-    private static Text Label(string name, Transform parent, string text, float x, float y, bool active = true)
-    {
-        Text label = B.Text(name, parent, text, active);
-        Place(label.transform, x, y, 300f, 80f);
-        return label;
-    }
-
-    private static Button Btn(string name, Transform parent, UnityAction onClick, float x, float y, float w, float h, bool active = true)
-    {
-        Button button = B.Button(name, parent, onClick, active);
-        Place(button.transform, x, y, w, h);
-        return button;
-    }
-
-    private static RectTransform Place(Transform t, float x, float y, float w, float h)
-    {
-        RectTransform rt = (RectTransform)t;
-        rt.localPosition = new Vector3(x, y, 0f);
-        rt.sizeDelta = new Vector2(w, h);
-        return rt;
-    }
-
-    private static void Set(object target, params object[] fieldsAndValues)
-    {
-        for (int i = 0; i < fieldsAndValues.Length; i += 2)
-        {
-            B.Set(target, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
-        }
     }
 }
