@@ -107,7 +107,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A component waiting for its Start, a coroutine waiting on time or the frame's end, a
-        /// delayed Destroy or Invoke, a scene load that will happen, or a tween running.
+        /// delayed Destroy, a scene load that will happen, or a tween running.
         /// </summary>
         public static bool HasPendingWork
         {
@@ -121,7 +121,7 @@ namespace UnityEngine
                 {
                     return true;
                 }
-                if (destroys.Exists(d => !d.target.destroyed) || invokes.Exists(i => i.repeat < 0f && !i.owner.destroyed))
+                if (destroys.Exists(d => !d.target.destroyed))
                 {
                     return true;
                 }
@@ -370,7 +370,7 @@ namespace UnityEngine
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            if (b.enabledField && !b.enabledState && !b.destroyed && Live(go))
+            if (!b.enabledState && !b.destroyed && Live(go))
             {
                 b.enabledState = true;
                 Send(b, "OnEnable");
@@ -389,7 +389,7 @@ namespace UnityEngine
                 }
                 if (c is MonoBehaviour m)
                 {
-                    StopCoroutines(m, null);
+                    StopCoroutines(m);
                 }
             }
             foreach (Transform child in go.transform.children.ToArray())
@@ -408,19 +408,6 @@ namespace UnityEngine
             else if (!active && wasActive)
             {
                 Deactivate(go);
-            }
-        }
-
-        internal static void EnabledChanged(Behaviour b)
-        {
-            if (b.enabledField)
-            {
-                Activate(b.gameObject, b);
-            }
-            else if (b.enabledState)
-            {
-                b.enabledState = false;
-                Send(b, "OnDisable");
             }
         }
 
@@ -586,18 +573,18 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, routine = routine };
+            Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines)
             {
-                if (c.owner == owner && (routine == null || c.routine == routine))
+                if (c.owner == owner)
                 {
                     c.done = true;
                 }
@@ -697,11 +684,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
         {
             invokes.Add(new Invocation { owner = owner, method = method, time = time + delay, repeat = repeat, frame = frameCount });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
         }
 
         private static void RunInvokes()

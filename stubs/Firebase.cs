@@ -18,11 +18,7 @@ namespace Firebase
 
     public enum LogLevel
     {
-        Verbose,
-        Debug,
-        Info,
-        Warning,
-        Error
+        Info
     }
 
     public class FirebaseApp
@@ -99,7 +95,6 @@ namespace Firebase.RemoteConfig
 
     public enum FetchFailureReason
     {
-        Invalid,
         Throttled,
         Error
     }
@@ -112,7 +107,7 @@ namespace Firebase.RemoteConfig
         public DateTime ThrottledEndTime { get; internal set; }
     }
 
-    // A value as the console keeps it: text, read as the type asked for (unreadable: zero or false).
+    // A value as the console keeps it: text, read as the type asked for (unreadable: zero).
     public struct ConfigValue
     {
         private readonly string text;
@@ -144,15 +139,6 @@ namespace Firebase.RemoteConfig
             {
                 double number;
                 return double.TryParse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : 0d;
-            }
-        }
-
-        public bool BooleanValue
-        {
-            get
-            {
-                string value = StringValue.Trim().ToLowerInvariant();
-                return value == "true" || value == "1" || value == "yes" || value == "on";
             }
         }
     }

@@ -22,7 +22,7 @@ public enum LeanTweenType
 
 public class LTDescr
 {
-    internal enum Kind { Move, MoveLocal, MoveX, MoveY, AnchoredMove, AnchoredX, AnchoredY, Scale, Rotate, Alpha, Value, Spline, Call }
+    internal enum Kind { Move, MoveLocal, MoveX, AnchoredMove, AnchoredX, AnchoredY, Scale, Rotate, Alpha, Value, Spline, Call }
 
     internal Kind kind;
     internal GameObject target;
@@ -111,7 +111,6 @@ public class LTDescr
         {
             case Kind.Move:
             case Kind.MoveX:
-            case Kind.MoveY:
                 from = Trans.position;
                 break;
             case Kind.MoveLocal:
@@ -149,10 +148,6 @@ public class LTDescr
             case Kind.MoveX:
                 p = Trans.position;
                 Trans.position = new Vector3(v.x, p.y, p.z);
-                break;
-            case Kind.MoveY:
-                p = Trans.position;
-                Trans.position = new Vector3(p.x, v.y, p.z);
                 break;
             case Kind.AnchoredMove:
                 rect.anchoredPosition = new Vector2(v.x, v.y);
@@ -330,11 +325,6 @@ public static class LeanTween
     public static LTDescr moveX(RectTransform rect, float to, float time)
     {
         return Push(rect, LTDescr.Kind.AnchoredX, new Vector3(to, 0f, 0f), time);
-    }
-
-    public static LTDescr moveY(GameObject gameObject, float to, float time)
-    {
-        return Push(gameObject, LTDescr.Kind.MoveY, new Vector3(0f, to, 0f), time);
     }
 
     public static LTDescr moveY(RectTransform rect, float to, float time)

@@ -4,19 +4,8 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class Animation
-    {
-        public string Name { get; private set; }
-
-        internal Animation(string name)
-        {
-            Name = name;
-        }
-    }
-
     public class TrackEntry
     {
-        public Animation Animation { get; internal set; }
         public bool Loop { get; internal set; }
         internal float delay;
         internal int startFrame;
@@ -31,11 +20,8 @@ namespace Spine
 
     public class AnimationStateData
     {
-        private readonly Dictionary<(string, string), float> mixes = new Dictionary<(string, string), float>();
-
         public void SetMix(string fromName, string toName, float duration)
         {
-            mixes[(fromName, toName)] = duration;
         }
     }
 
@@ -76,7 +62,7 @@ namespace Spine
         {
             Track track = GetTrack(trackIndex);
             track.queue.Clear();
-            track.current = new TrackEntry { Animation = new Animation(animationName), Loop = loop, startFrame = frame };
+            track.current = new TrackEntry { Loop = loop, startFrame = frame };
             return track.current;
         }
 
@@ -86,7 +72,7 @@ namespace Spine
             Track track = GetTrack(trackIndex);
             if (track.current == null && track.queue.Count == 0)
                 track.waited = 0f;
-            var entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop, delay = delay };
+            var entry = new TrackEntry { Loop = loop, delay = delay };
             track.queue.Enqueue(entry);
             return entry;
         }
@@ -94,12 +80,6 @@ namespace Spine
         public void ClearTrack(int trackIndex)
         {
             tracks.Remove(trackIndex);
-        }
-
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            Track track;
-            return tracks.TryGetValue(trackIndex, out track) ? track.current : null;
         }
 
         internal void Update(float deltaTime)

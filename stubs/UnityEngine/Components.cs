@@ -15,14 +15,14 @@ namespace UnityEngine
 
         public float aspect => (float)Screen.width / Screen.height;
 
-        /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
+        /// <summary>The first camera on an active object tagged "MainCamera".</summary>
         public static Camera main
         {
             get
             {
                 foreach (Component c in Engine.SceneComponents())
                 {
-                    if (c is Camera camera && camera.enabled && c.gameObject.tag == "MainCamera")
+                    if (c is Camera camera && c.gameObject.tag == "MainCamera")
                     {
                         return camera;
                     }
@@ -50,12 +50,7 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
-
-    public sealed class SpriteRenderer : Renderer
+    public sealed class SpriteRenderer : Component
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
@@ -173,11 +168,11 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
     }
 
-    /// <summary>Keeps the last trigger it was given; plays no animation.</summary>
+    /// <summary>Plays no animation.</summary>
     public sealed class Animator : Behaviour
     {
-        public string lastTrigger { get; private set; }
-
-        public void SetTrigger(string name) => lastTrigger = name;
+        public void SetTrigger(string name)
+        {
+        }
     }
 }

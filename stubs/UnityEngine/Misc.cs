@@ -35,7 +35,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -130,29 +129,11 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static void SetInt(string key, int value) => Set(key, value);
 
-        public static void SetFloat(string key, float value) => Set(key, value);
-
         public static void SetString(string key, string value) => Set(key, value ?? "");
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
 
         private static void Set(string key, object value)
         {
@@ -254,13 +235,8 @@ namespace UnityEngine
     {
         private sealed class LocalUser : ILocalUser
         {
-            public bool authenticated { get; set; }
-            public string userName => "Player";
-            public string id => "local-player";
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 callback?.Invoke(true);
             }
         }
@@ -273,7 +249,6 @@ namespace UnityEngine
         {
             Engine.Resetting += () =>
             {
-                user.authenticated = false;
                 scores.Clear();
                 achievements.Clear();
             };
@@ -328,8 +303,6 @@ namespace UnityEngine
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + fieldName) : default;
         }
 
-        public void Call(string methodName, params object[] args) => Print(methodName, args);
-
         public T Call<T>(string methodName, params object[] args)
         {
             Print(methodName, args);
@@ -349,15 +322,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public interface ILocalUser
     {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
-    {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 }

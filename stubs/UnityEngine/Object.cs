@@ -121,10 +121,6 @@ namespace UnityEngine
                     if (pair.Key is Component from && !(from is Transform))
                     {
                         Serialization.CopyFields(from, pair.Value, map, 0);
-                        if (from is Behaviour b)
-                        {
-                            ((Behaviour)pair.Value).enabledField = b.enabledField;
-                        }
                     }
                 }
                 Transform t = clone.transform, st = source.transform;
@@ -158,10 +154,6 @@ namespace UnityEngine
         internal bool activeField = true;
         internal bool isAsset;
         internal bool dontDestroy;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
@@ -295,23 +287,9 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool enabledField = true;
         internal bool awoken, started, enabledState;
 
-        public bool enabled
-        {
-            get => enabledField;
-            set
-            {
-                if (enabledField != value)
-                {
-                    enabledField = value;
-                    Engine.EnabledChanged(this);
-                }
-            }
-        }
-
-        public bool isActiveAndEnabled => enabledField && gameObject != null && gameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => gameObject != null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -326,32 +304,10 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -361,7 +317,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
@@ -369,10 +325,9 @@ namespace UnityEngine
     /// A running coroutine: a stack of iterators (a yielded IEnumerator runs nested) and what the
     /// top one waits for.
     /// </summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal double resumeTime;

@@ -125,11 +125,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance => 0f;
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -141,7 +136,7 @@ namespace UnityEngine
             List<Collider2D> found = new List<Collider2D>();
             foreach (Component c in Engine.SceneComponents())
             {
-                if (c is Collider2D col && col.enabled)
+                if (c is Collider2D col)
                 {
                     found.Add(col);
                 }
@@ -163,7 +158,7 @@ namespace UnityEngine
                     best = col;
                 }
             }
-            return new RaycastHit2D { collider = best, point = origin };
+            return new RaycastHit2D { collider = best };
         }
 
         internal static bool InPolygon(Vector2[] polygon, Vector2 p)

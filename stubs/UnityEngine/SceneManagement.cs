@@ -5,7 +5,7 @@ using UnityEngine.Events;
 namespace UnityEngine
 {
     /// <summary>An asynchronous scene load; it activates at the end of a frame once allowed.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal readonly string sceneName;
 
@@ -15,8 +15,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get; private set; }
-
-        public float progress => isDone ? 1f : 0.9f;
 
         public bool allowSceneActivation { get; set; } = true;
 

@@ -17,11 +17,7 @@ namespace UnityEngine
             set => localPositionField = value;
         }
 
-        public Transform parent
-        {
-            get => parentField;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentField;
 
         public Transform root => parentField == null ? this : parentField.root;
 
@@ -220,27 +216,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get => anchoredPositionField - Vector2.Scale(sizeDelta, pivot);
-            set
-            {
-                Vector2 change = value - offsetMin;
-                sizeDelta -= change;
-                anchoredPositionField += Vector2.Scale(change, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPositionField + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                Vector2 change = value - offsetMax;
-                sizeDelta += change;
-                anchoredPositionField += Vector2.Scale(change, pivot);
-            }
-        }
+        public Vector2 offsetMin => anchoredPositionField - Vector2.Scale(sizeDelta, pivot);
 
         private Vector2 ParentSize() => parentField is RectTransform p ? p.rect.size : Vector2.zero;
 

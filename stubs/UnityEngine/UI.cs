@@ -84,7 +84,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class RawImage : Graphic
@@ -151,16 +150,9 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
 
@@ -170,8 +162,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector2 screenPosition;
-        public int depth;
     }
 
     public class EventSystem : Behaviour
@@ -206,14 +196,14 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            inCanvas = inCanvas || go.GetComponent<Canvas>() is Canvas c && c.enabled;
+            inCanvas = inCanvas || go.GetComponent<Canvas>() != null;
             if (inCanvas && t is RectTransform rt)
             {
                 foreach (Component comp in go.components)
                 {
-                    if (comp is Graphic g && g.enabled && g.raycastTarget && Hit(rt, point))
+                    if (comp is Graphic g && g.raycastTarget && Hit(rt, point))
                     {
-                        hits.Add(new RaycastResult { gameObject = go, screenPosition = point, depth = hits.Count });
+                        hits.Add(new RaycastResult { gameObject = go });
                         break;
                     }
                 }
