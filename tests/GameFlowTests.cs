@@ -297,6 +297,25 @@ public class GameFlowTests : GameTest
     }
 
     /// <summary>
+    /// Saved progress only goes forward: the best stars of a level are kept and only stars gained
+    /// over them fill the chest; winning an old level again unlocks nothing.
+    /// </summary>
+    [Fact]
+    public void StarsAndLevelsOnlyGoForward()
+    {
+        UserSettings user = UserSettings.instance;
+        user.SetNumberOfStars(1, 2);
+        user.SetNumberOfStars(1, 1);
+        user.SetNumberOfStars(1, 3);
+        Assert.Equal(3, (int)user.GetNumberOfStars(1));
+        Assert.Equal(3, (int)user.GetNumberOfChestStars());
+        user.IncreaseActiveLevel(1);
+        user.IncreaseActiveLevel(1);
+        Assert.Equal(2, (int)user.GetActiveLevel());
+        Assert.True(GameController.instance.ChangeAvatarPosition);
+    }
+
+    /// <summary>
     /// Each keep-playing offer needs more videos (1, 2, 3 by default), the count of watched
     /// videos is kept until the offer is granted; after the third the fail screen comes at once.
     /// </summary>
