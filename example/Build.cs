@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 /// <summary>
@@ -164,6 +165,18 @@ public static class Build
     {
         Button button = Button(name, parent, onClick, active);
         Place(button.transform, x, y, w, h);
+        return button;
+    }
+
+    /// <summary>
+    /// A shop button that buys the product of its name from the store; the handler runs once the
+    /// purchase is complete.
+    /// </summary>
+    public static IAPButton Purchase(string name, Transform parent, UnityAction onPurchaseComplete, float x, float y)
+    {
+        IAPButton button = Btn(name, parent, null, x, y, 400f, 100f).gameObject.AddComponent<IAPButton>();
+        button.productId = name;
+        button.onPurchaseComplete.AddListener(onPurchaseComplete);
         return button;
     }
 

@@ -178,16 +178,16 @@ public static class GameScene
         IAPScript shop = iap.gameObject.AddComponent<IAPScript>();
         Text iapCoins = B.Label("Coins", iapBG, "", 0f, 450f);
         B.Btn("IAPClose", iapBG, shop.ButtonClose, 400f, 450f, 100f, 100f);
-        B.Btn("Buy30Coins", iapBG, shop.ButtonPurchase30Golds, -250f, 300f, 400f, 100f);
-        B.Btn("Buy100Coins", iapBG, shop.ButtonPurchase100Golds, -250f, 180f, 400f, 100f);
-        B.Btn("Buy200Coins", iapBG, shop.ButtonPurchase200Golds, -250f, 60f, 400f, 100f);
-        B.Btn("Buy500Coins", iapBG, shop.ButtonPurchase500Golds, -250f, -60f, 400f, 100f);
-        B.Btn("Buy1000Coins", iapBG, shop.ButtonPurchase1000Golds, -250f, -180f, 400f, 100f);
-        B.Btn("BeginnersBundle", iapBG, shop.ButtonPurchaseBeginnersBundle, 250f, 300f, 400f, 100f);
-        B.Btn("SugarBundle", iapBG, shop.ButtonPurchaseSugarBundle, 250f, 180f, 400f, 100f);
-        B.Btn("SweetBundle", iapBG, shop.ButtonPurchaseSweetBundle, 250f, 60f, 400f, 100f);
-        B.Btn("DelightBundle", iapBG, shop.ButtonPurchaseDelightBundle, 250f, -60f, 400f, 100f);
-        B.Btn("DeliciousBundle", iapBG, shop.ButtonPurchaseDeliciousBundle, 250f, -180f, 400f, 100f);
+        B.Purchase("Buy30Coins", iapBG, shop.ButtonPurchase30Golds, -250f, 300f);
+        B.Purchase("Buy100Coins", iapBG, shop.ButtonPurchase100Golds, -250f, 180f);
+        B.Purchase("Buy200Coins", iapBG, shop.ButtonPurchase200Golds, -250f, 60f);
+        B.Purchase("Buy500Coins", iapBG, shop.ButtonPurchase500Golds, -250f, -60f);
+        B.Purchase("Buy1000Coins", iapBG, shop.ButtonPurchase1000Golds, -250f, -180f);
+        B.Purchase("BeginnersBundle", iapBG, shop.ButtonPurchaseBeginnersBundle, 250f, 300f);
+        B.Purchase("SugarBundle", iapBG, shop.ButtonPurchaseSugarBundle, 250f, 180f);
+        B.Purchase("SweetBundle", iapBG, shop.ButtonPurchaseSweetBundle, 250f, 60f);
+        B.Purchase("DelightBundle", iapBG, shop.ButtonPurchaseDelightBundle, 250f, -60f);
+        B.Purchase("DeliciousBundle", iapBG, shop.ButtonPurchaseDeliciousBundle, 250f, -180f);
 
         // Tutorials: the message box with its continue button, and the arrow at the goals.
         RectTransform messageBox = B.Panel("TutorialMessageBox", root, 0f, -640f, 900f, 240f, true, false);

@@ -281,7 +281,7 @@ public static class MainMenu
             "rvButtonRVCountText", chestRVCount,
             "coinButton", coinButton.gameObject);
 
-        // Coin shop: each purchase button is what a completed purchase calls.
+        // Coin shop: a completed purchase calls the button's handler.
         RectTransform iap = B.Popup("IAPScreen", root, out RectTransform iapBG);
         IAPScript shop = iap.gameObject.AddComponent<IAPScript>();
         Text iapCoins = B.Label("Coins", iapBG, "", 0f, 450f);
@@ -294,7 +294,7 @@ public static class MainMenu
         string[] purchaseNames = { "Buy30Coins", "Buy100Coins", "Buy200Coins", "Buy500Coins", "Buy1000Coins", "BeginnersBundle", "SugarBundle", "SweetBundle", "DelightBundle", "DeliciousBundle" };
         for (int i = 0; i < purchases.Length; i++)
         {
-            B.Btn(purchaseNames[i], iapBG, purchases[i], i < 5 ? -250f : 250f, 300f - 120f * (i % 5), 400f, 100f).onClick.AddListener(ui.UpdateCoinTexts);
+            B.Purchase(purchaseNames[i], iapBG, purchases[i], i < 5 ? -250f : 250f, 300f - 120f * (i % 5)).onPurchaseComplete.AddListener(ui.UpdateCoinTexts);
         }
 
         // Settings, support mail and rating.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -63,6 +64,7 @@ public class GameFlowTests : GameTest
         Do("click KeepPlaying");
         Assert.Contains("popup IAPScreen: 0", Host.Show());
         Assert.Equal("0", Moves());
+        Store.PayNextPurchase();
         Do("click Buy30Coins", "click IAPClose", "click KeepPlaying");
         Assert.Equal(5, (int)UserSettings.instance.GetCoinCount());
         Assert.Equal("5", Moves());
@@ -88,7 +90,9 @@ public class GameFlowTests : GameTest
         Do("click BubbleGum");
         Assert.Equal("Reach Level 11 to unlock!", Field<Text>(AbilityController.instance, "unlockAbilityInfoText").text);
         // The beginners bundle unlocks each ability with one use and gives 30 coins.
-        Do("click Settings", "click Shop", "click BeginnersBundle", "click IAPClose", "click Settings");
+        Do("click Settings", "click Shop");
+        Store.PayNextPurchase();
+        Do("click BeginnersBundle", "click IAPClose", "click Settings");
 
         GameObject[] board = Board();
         Do("click BubbleGum", "tap 4 4");

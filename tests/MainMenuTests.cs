@@ -6,6 +6,7 @@ using System.Threading;
 using Facebook.Unity;
 using Firebase.RemoteConfig;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -220,9 +221,13 @@ public class MainMenuTests : GameTest
             ("Buy1000Coins", 1830, -1, 0), ("BeginnersBundle", 1860, 1, 1), ("SugarBundle", 1960, 2, 2), ("SweetBundle", 2160, 5, 5),
             ("DelightBundle", 2660, 10, 10), ("DeliciousBundle", 3660, 22, 22)
         };
+        // Unpaid, the store refuses and nothing is granted.
+        Press("Buy30Coins");
+        Assert.Equal(0, (int)UserSettings.instance.GetCoinCount());
         foreach (var p in purchases)
         {
             // A completed purchase calls the button's handler.
+            Store.PayNextPurchase();
             Press(p.button);
             Assert.Equal(p.coins, (int)UserSettings.instance.GetCoinCount());
             Assert.Equal(p.coins.ToString(), Text("IAPScreen/BG/Coins"));
@@ -527,7 +532,9 @@ public class MainMenuTests : GameTest
     public void UserSettingsKeptAcrossRestart()
     {
         Do("click ButtonSettings", "click SettingsMusic", "click SettingsSound", "click SettingsClose",
-            "click ButtonCoins", "click SugarBundle", "click IAPClose", "click SideTabSettings", "click SideNotification");
+            "click ButtonCoins");
+        Store.PayNextPurchase();
+        Do("click SugarBundle", "click IAPClose", "click SideTabSettings", "click SideNotification");
         UserSettings.instance.SetNumberOfStars(1, 3);
         UserSettings.instance.IncreaseActiveLevel(1);
         Restart();
