@@ -12,43 +12,12 @@ public static class Prefabs
 {
     public const float CellSize = 0.5f;
 
-    private static readonly string[] colours = { "yellow", "blue", "red", "green", "purple", "orange" };
     private static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
     /// <summary>
-    /// Type code to prefab name, as LevelManager's table has it.
+    /// Type code to prefab name: LevelManager's own table.
     /// </summary>
-    public static readonly Dictionary<int, string> BlockNames = new Dictionary<int, string>();
-
-    static Prefabs()
-    {
-        for (int i = 0; i < 6; i++)
-        {
-            BlockNames[i] = "Block#" + i;
-            BlockNames[8 + i] = "BombBlock#" + i;
-            BlockNames[16 + i] = "surprise-box-" + colours[i];
-            BlockNames[22 + i] = "macaroon-" + colours[i];
-            BlockNames[31 + i] = "DestroyAType#" + i;
-            BlockNames[50 + i] = "ColorChanging#" + i;
-        }
-        for (int i = 0; i < 8; i++)
-        {
-            BlockNames[40 + i] = "cupcake-0" + (i + 1);
-        }
-        BlockNames[6] = "cotton-candy";
-        BlockNames[7] = "chocolate-praline";
-        BlockNames[14] = "macaroon-colorless";
-        BlockNames[15] = "Windmill";
-        BlockNames[28] = "VerticalRocket";
-        BlockNames[29] = "HorizontalRocket";
-        BlockNames[30] = "Bomb";
-        BlockNames[37] = "Bubble";
-        BlockNames[38] = "Cracker";
-        BlockNames[39] = "EmptyGridBlock";
-        BlockNames[48] = "Cage";
-        BlockNames[49] = "EmptyAtFirstGridBlock";
-        BlockNames[56] = "wrapped-candy";
-    }
+    public static readonly Dictionary<int, string> BlockNames = new LevelManager().BlockTypeNames;
 
     public static void Register()
     {
