@@ -301,6 +301,23 @@ public class GameFlowTests : GameTest
     }
 
     /// <summary>
+    /// The lollipop passes over a playable cell that is empty (level 160 starts with one) and the
+    /// board takes taps again.
+    /// </summary>
+    [Fact]
+    public void LollipopSkipsEmptyCells()
+    {
+        UserSettings.instance.SetAbilityCount(3, 1);
+        PlayLevel(160);
+        Assert.Equal(-1, Code(8, 0));
+        GameObject tapped = Shapes.GetShape(5, 5);
+        Do("click Lollipop", "tap 5 5");
+        Assert.True(tapped == null);
+        Assert.Equal(GameState.None, GameManager.instance.GameState);
+        Assert.InRange(Code(8, 0), 0, 5);
+    }
+
+    /// <summary>
     /// Saved progress only goes forward: the best stars of a level are kept and only stars gained
     /// over them fill the chest; winning an old level again unlocks nothing.
     /// </summary>
