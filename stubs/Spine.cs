@@ -111,7 +111,10 @@ namespace Spine
 
 namespace Spine.Unity
 {
-    public class SkeletonGraphic : MonoBehaviour
+    /// <summary>
+    /// What the UI and world renderers share: the animation state their Update advances.
+    /// </summary>
+    public abstract class SkeletonRendererBase : MonoBehaviour
     {
         private Spine.AnimationState state;
 
@@ -126,18 +129,11 @@ namespace Spine.Unity
         }
     }
 
-    public class SkeletonAnimation : MonoBehaviour
+    public class SkeletonGraphic : SkeletonRendererBase
     {
-        private Spine.AnimationState state;
+    }
 
-        public Spine.AnimationState AnimationState
-        {
-            get { return state ?? (state = new Spine.AnimationState()); }
-        }
-
-        void Update()
-        {
-            AnimationState.Update(Time.deltaTime);
-        }
+    public class SkeletonAnimation : SkeletonRendererBase
+    {
     }
 }
