@@ -76,7 +76,7 @@ public class IAPScript : MonoBehaviour
 
         for (ObscuredInt i = 0; i < 5; i++)
         {
-            UserSettings.instance.SetAbilityCount(i, UserSettings.instance.GetAbilityCount(i) + 3);
+            UserSettings.instance.SetAbilityCount(i, Mathf.Max(UserSettings.instance.GetAbilityCount(i), 0) + 3);
         }
 
         for (ObscuredInt i = 0; i < 3; i++)
@@ -91,7 +91,7 @@ public class IAPScript : MonoBehaviour
 
         for (ObscuredInt i = 0; i < 5; i++)
         {
-            UserSettings.instance.SetAbilityCount(i, UserSettings.instance.GetAbilityCount(i) + 5);
+            UserSettings.instance.SetAbilityCount(i, Mathf.Max(UserSettings.instance.GetAbilityCount(i), 0) + 5);
         }
 
         for (ObscuredInt i = 0; i < 3; i++)
@@ -106,7 +106,7 @@ public class IAPScript : MonoBehaviour
 
         for (ObscuredInt i = 0; i < 5; i++)
         {
-            UserSettings.instance.SetAbilityCount(i, UserSettings.instance.GetAbilityCount(i) + 12);
+            UserSettings.instance.SetAbilityCount(i, Mathf.Max(UserSettings.instance.GetAbilityCount(i), 0) + 12);
         }
 
         for (ObscuredInt i = 0; i < 3; i++)

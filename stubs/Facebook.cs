@@ -196,7 +196,7 @@ namespace Facebook.Unity
         // The local user and the invite dialog's answer; the host or tests may change them.
         public static string LocalUserId { get; set; } = Setting("FB_USER_ID", "100000000000001");
         public static string LocalUserName { get; set; } = Setting("FB_USER_NAME", "Local Player");
-        public static string InviteRecipientIds { get; set; } = Setting("FB_INVITE_IDS", "100000000000002,100000000000003");
+        public static string InviteRecipientIds { get; set; } = Environment.GetEnvironmentVariable("FB_INVITE_IDS") ?? "100000000000002,100000000000003";
 
         private static int requestCount;
 

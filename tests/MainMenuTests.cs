@@ -218,7 +218,7 @@ public class MainMenuTests : GameTest
         var purchases = new (string button, int coins, int abilities, int boosters)[]
         {
             ("Buy30Coins", 30, -1, 0), ("Buy100Coins", 130, -1, 0), ("Buy200Coins", 330, -1, 0), ("Buy500Coins", 830, -1, 0),
-            ("Buy1000Coins", 1830, -1, 0), ("BeginnersBundle", 1860, 1, 1), ("SugarBundle", 1960, 2, 2), ("SweetBundle", 2160, 5, 5),
+            ("Buy1000Coins", 1830, -1, 0), ("SweetBundle", 2030, 3, 3), ("BeginnersBundle", 2060, 4, 4), ("SugarBundle", 2160, 5, 5),
             ("DelightBundle", 2660, 10, 10), ("DeliciousBundle", 3660, 22, 22)
         };
         // Unpaid, the store refuses and nothing is granted.
