@@ -661,11 +661,10 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         SingletonBehaviour<GameManager>.instance.ChangePositionDelay = Constants.AbilityLollipopAnimationDuration;
         DecreaseAbilityCount(AbilityType.ChangeColor);
 
-        // The swap happens 0.2 s before the topping animation ends. Reading changeColorIShape only
-        // after the wait means a newer tile selection would change the target.
+        // The swap happens 0.2 s before the topping animation ends, on the cell chosen for this use.
         yield return new WaitForSeconds(Constants.AbilityToppingAnimationDuration - 0.2f);
-        SingletonBehaviour<GameManager>.instance.Shapes.DestroyShape(changeColorIShape.Row, changeColorIShape.Column, 0f, 0f, false);
-        SingletonBehaviour<GameManager>.instance.CreateShape(changeColorIShape.Row, changeColorIShape.Column, index);
+        SingletonBehaviour<GameManager>.instance.Shapes.DestroyShape(row, column, 0f, 0f, false);
+        SingletonBehaviour<GameManager>.instance.CreateShape(row, column, index);
         // An empty list with no cleared cells; this only asks the board to settle after the new
         // tile appears.
         SingletonBehaviour<GameManager>.instance.ReArrangeBoard(new List<Vector2>(), false, 0);

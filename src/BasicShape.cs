@@ -156,7 +156,7 @@ public class BasicShape : MonoBehaviour, IShape
 
         if (Type == ShapeType.Cracker)
         {
-            SingletonBehaviour<SoundController>.instance.PlaySound(GameSounds.breakCracker, preBurstDelay);
+            SingletonBehaviour<SoundController>.instance.PlaySound(GameSounds.breakCracker);
         }
 
         // Tiles that count toward a goal skip the burst effect here and only wait postBurstDelay.

@@ -24,6 +24,8 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
     [SerializeField]
     private AudioSource aSource = null;
     [SerializeField]
+    private AudioClip spinClip = null;
+    [SerializeField]
     private AudioClip spinStoppingClip = null;
     [SerializeField]
     private Text rvButtonRVCountText = null;
@@ -111,6 +113,7 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
         // Disabled until the next OnEnable so a second spin cannot overlap this one.
         spinButton.interactable = false;
         if (UserSettings.instance.IsSFXOn()) {
+            aSource.clip = spinClip;
             aSource.Play();
             aSource.loop = true;
         }

@@ -230,7 +230,8 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
             FB.API("/me/friends?fields=id,name", HttpMethod.GET, delegate (IGraphResult result) {
                 // Only logs friend names; the friend arrays are filled elsewhere from stored score
                 // data.
-                var dict = (Dictionary<string, object>)Json.Deserialize(result.RawResult);
+                var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
+                if (dict == null || !dict.ContainsKey("data")) { return; }
                 List<object> rankResults = (List<object>)dict["data"];
 
                 foreach (var r in rankResults)
@@ -335,6 +336,7 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
             Texture2D tex = new Texture2D(122, 122);
             tex.LoadImage(fileData);
             profilePictureRawImage.texture = tex;
+            Destroy(picture);
             picture = tex;
         }
         else

@@ -100,14 +100,13 @@ public class GPGSController : SingletonBehaviour<GPGSController> {
 
     public void UnlockingAchievement(string id)
     {
-        // The local flag makes each achievement report only once per device, and it is set whether
-        // or not the report succeeds.
+        // The local flag makes each achievement report only once per device, once a report
+        // succeeds.
         if (status == GPGSStatus.signIn && PlayerPrefs.GetInt(id) != 1)
         {
             Social.ReportProgress(id, 100.0f, (bool success) => {
+                if (success) { PlayerPrefs.SetInt(id, 1); }
             });
-
-            PlayerPrefs.SetInt(id, 1);
         }
     }
 

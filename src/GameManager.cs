@@ -824,9 +824,8 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             girlSkeletonIdleHappyAnim.gameObject.SetActive(false);
             girlSkeletonSadAnim.gameObject.SetActive(true);
-            girlSkeletonSadAnim.AnimationState.SetAnimation(0, "animation", false);
-            // A new Complete handler is added on every sad animation.
-            girlSkeletonSadAnim.AnimationState.Complete += delegate
+            // The handler is on this play's track entry, so it runs once, for this play only.
+            girlSkeletonSadAnim.AnimationState.SetAnimation(0, "animation", false).Complete += delegate
             {
                 girlSkeletonSadAnim.gameObject.SetActive(false);
                 girlSkeletonIdleHappyAnim.gameObject.SetActive(true);
@@ -844,8 +843,9 @@ public class GameManager : SingletonBehaviour<GameManager>
     
     /// <summary>
     /// Each remaining move becomes a booster on a random occupied, uncaged cell whose type code is
-    /// listed for remaining moves. Misses undo the loop step and retry, so this only ends once
-    /// enough such cells have been found. Every booster adds 2500 points and spends one move.
+    /// listed for remaining moves. Misses undo the loop step and retry; the boosters placed have
+    /// listed codes too, so one such cell is enough, and with none the moves are left as they are.
+    /// Every booster adds 2500 points and spends one move.
     /// </summary>
     IEnumerator PlaceSuccessBoosters()
     {
@@ -863,7 +863,15 @@ public class GameManager : SingletonBehaviour<GameManager>
             isBomb = false;
         }
         changePositionDelay = Constants.BlockDestroyDuration;
-        for (int i = 0; i < leftMove; i++)
+        bool hasBoosterCell = false;
+        for (int r = 0; r < Constants.Rows; r++)
+        {
+            for (int c = 0; c < Constants.Columns; c++)
+            {
+                hasBoosterCell |= shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied && !shapes.HasCage(r, c) && SingletonBehaviour<LevelManager>.instance.TypeCodesForReaminingMoves.Contains(shapes.GetShape(r, c).GetComponent<IShape>().GeneralTypeCode);
+            }
+        }
+        for (int i = 0; hasBoosterCell && i < leftMove; i++)
         {
 
             int randomRow = UnityEngine.Random.Range(0, Constants.Rows);

@@ -57,6 +57,8 @@ public class IronSourceController : SingletonBehaviour<IronSourceController> {
     {
         Debug.Log("ClosedEvent,  isRewardedVideoWatched: " + isRewardedVideoWatched);
         isVideoClosed = true;
+        // The music comes back whether or not the video was watched to its end.
+        if (UserSettings.instance.IsMusicOn()) { BGMusicController.instance.VolumeOn(); }
         // Closed and rewarded events can arrive in either order; the reward is granted by
         // whichever comes second, once both have fired.
         if (isRewardedVideoWatched) { RewardUser(); }
@@ -78,6 +80,7 @@ public class IronSourceController : SingletonBehaviour<IronSourceController> {
 
     void RewardedVideoAdShowFailedEvent(IronSourceError error)
     {
+        if (UserSettings.instance.IsMusicOn()) { BGMusicController.instance.VolumeOn(); }
     }
     
     public void ShowRewardedVideo(RewardType rt)
@@ -87,8 +90,7 @@ public class IronSourceController : SingletonBehaviour<IronSourceController> {
         isVideoClosed = false;
 
         rewardType = rt;
-        // Music is turned back on only in RewardUser, so a video closed without a reward leaves it
-        // off.
+        // Music is turned back on when the video closes or fails to show.
         BGMusicController.instance.VolumeOff();
         IronSource.Agent.showRewardedVideo();
     }

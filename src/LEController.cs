@@ -219,6 +219,8 @@ public class LEController : SingletonBehaviour<LEController>
         else
         {
             gridTypeList[column, row] = selectedBlockID;
+            // A block that is no macaron takes the cell's toppings away with it.
+            macaronList.RemoveAll(d => d.y == column && d.z == row);
         }
     }
 

@@ -96,7 +96,7 @@ public class LevelButtonScript : MonoBehaviour
             ScrollViewScript.instance.StopScrollRect(1.25f * 2);
         });
         lts.append(1f);
-        lts.append(LeanTween.moveLocal(avatar, new Vector3(transform.localPosition.x, transform.localPosition.y + 210 * scaleFactor, 0), 1));
+        lts.append(LeanTween.moveLocal(avatar, new Vector3(transform.localPosition.x, transform.localPosition.y + 210, 0), 1));
         lts.append(0.5f);
         lts.append(delegate() {
             avatar.GetComponent<AvatarScript>().Animate();

@@ -309,16 +309,28 @@ public class LevelManager : SingletonBehaviour<LevelManager>
 
     /// <summary>
     /// Replaces one random plain block (codes 0 to 5) with the chosen booster and uses up one of
-    /// the player's stock.
+    /// the player's stock. With no plain block left that is not already a booster, the booster is
+    /// deselected and its stock kept.
     /// </summary>
     private void PlaceStartBooster(ObscuredInt startBoosterIndex)
     {
         if (SingletonBehaviour<GameController>.instance.IsStartBoosterSelected(startBoosterIndex)) // if user selected this start booster
         {
             bool placed = false;
-            // This keeps retrying with no limit, so it never ends if the level has no plain block
-            // that is not already a booster.
-            while (!placed)
+            bool hasPlainBlock = false;
+            for (int r = 0; r < Constants.Rows; r++)
+            {
+                for (int c = 0; c < Constants.Columns; c++)
+                {
+                    hasPlainBlock |= levelTypeList[r, c] >= 0 && levelTypeList[r, c] < 6 && !SingletonBehaviour<GameManager>.instance.Shapes.GetShape(r, c).GetComponent<IShape>().IsBooster;
+                }
+            }
+            if (!hasPlainBlock)
+            {
+                SingletonBehaviour<GameController>.instance.DeselectStartBooster(startBoosterIndex);
+            }
+            // Retries random cells until it hits a plain block that is not already a booster.
+            while (!placed && hasPlainBlock)
             {
                 int randomRow = Random.Range(0, Constants.Rows);
                 int randomColumn = Random.Range(0, Constants.Columns);

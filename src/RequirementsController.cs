@@ -190,7 +190,11 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
                     collectedStar.GetComponent<Spine.Unity.SkeletonGraphic>().AnimationState.SetAnimation(0, "animation", false);
 
                     GameObject UIBlock = Instantiate(UIBlockPrefab, GameObject.Find("Canvas").transform, false);
-                    UIBlock.transform.Find("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Blocks/" + LevelManager.instance.BlockTypeNames[ishape.GeneralTypeCode]);
+                    // As in AddRequirement, a type with no name keeps the prefab's sprite.
+                    if (LevelManager.instance.BlockTypeNames.ContainsKey(ishape.GeneralTypeCode))
+                    {
+                        UIBlock.transform.Find("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Blocks/" + LevelManager.instance.BlockTypeNames[ishape.GeneralTypeCode]);
+                    }
                     UIBlock.transform.position = screenPosition;
                     float duration = Random.Range(Constants.RequirementAnimationMinDuration, Constants.RequirementAnimationMaxDuration);
 
@@ -205,9 +209,9 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
                     Vector3[] path = new Vector3[4] { midPosition, screenPosition, reqImages[index].transform.position, midPosition };
                     LeanTween.moveSpline(UIBlock, path, duration).setEaseInQuad();
 
-                    // waitTime has already elapsed above, so the arrival comes waitTime + duration
-                    // after that point.
-                    yield return new WaitForSeconds(waitTime + duration);
+                    // waitTime has already elapsed above, so the block arrives duration after that
+                    // point.
+                    yield return new WaitForSeconds(duration);
 
                     SoundController.instance.PlaySound(GameSounds.sendReqToPlace, 0f);
 

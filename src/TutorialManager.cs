@@ -395,26 +395,31 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
                 // 1, 2, 3, and slot 4 last.
                 abilityButtons[0].SetParent(abilityButtonsParent);
                 abilityButtons[0].SetAsFirstSibling();
+                Destroy(hand);
             }
             else if (num == 14)
             {
                 abilityButtons[1].SetParent(abilityButtonsParent);
                 abilityButtons[1].SetSiblingIndex(1);
+                Destroy(hand);
             }
             else if (num == 16)
             {
                 abilityButtons[2].SetParent(abilityButtonsParent);
                 abilityButtons[2].SetSiblingIndex(2);
+                Destroy(hand);
             }
             else if (num == 18)
             {
                 abilityButtons[3].SetParent(abilityButtonsParent);
                 abilityButtons[3].SetSiblingIndex(3);
+                Destroy(hand);
             }
             else if (num == 20)
             {
                 abilityButtons[4].SetParent(abilityButtonsParent);
                 abilityButtons[4].SetAsLastSibling();
+                Destroy(hand);
             }
         }
     }

@@ -27,6 +27,7 @@ public class UIMainMenu : SingletonBehaviour<UIMainMenu>
     [SerializeField] GameObject startScreen;
     [SerializeField] GameObject[] startScreenStars;
     [SerializeField] GameObject unlockBoosterInfoScreen;
+    [SerializeField] Sprite startBoosterBGSprite;
     [SerializeField] Sprite startBoosterBGLockedSprite;
     [SerializeField] GameObject[] startBoosterLockImages;
     [SerializeField] GameObject[] startBoosterSelectedImages;
@@ -187,6 +188,12 @@ public class UIMainMenu : SingletonBehaviour<UIMainMenu>
             }
         }
 
+        // Every lock is taken off first so a previous locked level's locks do not remain.
+        foreach(var item in startBoosterLockImages)
+        {
+            item.SetActive(false);
+            item.transform.parent.GetComponent<Image>().sprite = startBoosterBGSprite;
+        }
         // The lock uses the chosen level, but the unlock tutorial below uses the player's progress
         // level, so replaying an older level never triggers it.
         if(GameController.instance.ActiveLevel < Constants.StartBoosterUnlockLevel)
@@ -399,6 +406,10 @@ public class UIMainMenu : SingletonBehaviour<UIMainMenu>
         if (!UserSettings.instance.IsSFXOn())
         {
             sfxButtonImage.sprite = volumeOff;
+        }
+        if (!UserSettings.instance.IsNotificationOn())
+        {
+            notifButtonImage.sprite = notificationOff;
         }
 
         SoundController.instance.PlaySound(GameSounds.buttonClick);

@@ -43,6 +43,27 @@ public class GameFlowTests : GameTest
         Assert.Equal(stars, (int)UserSettings.instance.GetNumberOfChestStars());
         Assert.Equal(18, (int)UserSettings.instance.GetActiveLevel());
         Assert.Equal(score, ObscuredPrefs.GetInt("highscore_17"));
+
+        // Won with no cell left that can take a booster (pralines under a row of windmills that
+        // stops the refill), the moves left stay moves and the level still ends.
+        UserSettings.instance.SetTutorialSeen(1);
+        PlayLevel(1);
+        Group(0, 0, 2, 2, 1);
+        Do("tap 0 0");
+        Group(0, 0, 2, 2, 1);
+        Do("tap 0 0");
+        Assert.Equal(new[] { 2 }, Goals());
+        for (int r = 0; r < Constants.Rows; r++)
+        {
+            for (int c = 0; c < Constants.Columns; c++)
+            {
+                Put(r, c, r == 8 ? 15 : r == 0 && c < 2 ? 1 : 7);
+            }
+        }
+        GameManager.instance.ReArrangeBoard(new List<Vector2>());
+        DoWithin(60, "tap 0 0", "wait 5");
+        Assert.Equal("17", Moves());
+        Assert.Contains("popup SuccessScreen: Level 1", Host.Show());
     }
 
     [Fact]
@@ -156,6 +177,7 @@ public class GameFlowTests : GameTest
         Do("click BubbleGum", "tap 2 5");
         Assert.True(raised == null);
         Assert.True(UserSettings.instance.IsTutorialSeen(12));
+        Assert.True(Field<GameObject>(TutorialManager.instance, "hand") == null);
         Assert.DoesNotContain("TutorialMessageBox", Host.Show());
         Assert.Equal(Field<RectTransform[]>(TutorialManager.instance, "abilityButtons")[0], Field<RectTransform>(TutorialManager.instance, "abilityButtonsParent").GetChild(0));
     }
@@ -280,6 +302,24 @@ public class GameFlowTests : GameTest
         Assert.Equal(new[] { 1, 1, 0 }, Enumerable.Range(0, 3).Select(i => (int)UserSettings.instance.GetStartBoosterCount(i)));
         Assert.False(GameController.instance.IsStartBoosterSelected(0) || GameController.instance.IsStartBoosterSelected(1));
         Assert.Equal(new[] { 5, 5, 5 }, Goals());
+
+        // A level with two plain blocks takes two boosters; the third keeps its stock, unselected.
+        UserSettings.instance.SetStartBoosterCount(2, 1);
+        Do("back", "click QuitGame", "click Level17");
+        int[,] types = new int[9, 9];
+        for (int i = 0; i < 81; i++)
+        {
+            types[i / 9, i % 9] = i < 2 ? 0 : 7;
+        }
+        int[] requirements = new int[57];
+        requirements[1] = 5;
+        typeof(LevelManager).GetField("loadedLevel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LevelManager.instance,
+            new Level(17, requirements, new bool[9, 9], types, new bool[9, 9], new int[9, 9], 20, new[] { 0, 1, 2 }, new int[0], new Vector4[0]));
+        Do("click StartBooster1", "click StartBooster2", "click StartBooster3");
+        DoWithin(60, "click ButtonPlay");
+        Assert.Equal(2, Board().Count(go => go.GetComponent<Booster>() != null));
+        Assert.Equal(new[] { 0, 0, 1 }, Enumerable.Range(0, 3).Select(i => (int)UserSettings.instance.GetStartBoosterCount(i)));
+        Assert.False(GameController.instance.IsStartBoosterSelected(2));
     }
 
     [Theory]

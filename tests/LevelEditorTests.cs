@@ -43,11 +43,14 @@ public class LevelEditorTests : GameTest
             Assert.Equal("Block#3", GameObject.Find("Cell-0-0").GetComponent<Image>().sprite.name);
             Assert.Equal("5", GameObject.Find("Goal1Amount").GetComponent<InputField>().text);
 
-            // Saved again with another goal type, only the goal shown is kept.
-            Do("click Pick-Block#4", "click Goal1", "click Save");
-            JsonElement requirements = JsonDocument.Parse(File.ReadAllText("Level7.json")).RootElement.GetProperty("requirements");
+            // Saved again with another goal type, only the goal shown is kept; a block put over the
+            // macaron takes its toppings away.
+            Do("click Pick-Block#4", "click Goal1", "click Cell-3-4", "click Save");
+            level = JsonDocument.Parse(File.ReadAllText("Level7.json")).RootElement;
+            JsonElement requirements = level.GetProperty("requirements");
             Assert.Equal(0, requirements[3].GetInt32());
             Assert.Equal(5, requirements[4].GetInt32());
+            Assert.Equal(0, level.GetProperty("macaronList").GetArrayLength());
 
             Do("type PlayLevelNo 7", "click Play");
             Assert.Equal("GameScene", SceneManager.GetActiveScene().name);

@@ -74,6 +74,11 @@ public class MainMenuTests : GameTest
     [Fact]
     public void LevelStartScreen()
     {
+        Reach(9);
+        UserSettings.instance.SetNumberOfStars(8, 2);
+        UserSettings.instance.SetStartBoosterCount(0, 2);
+        UserSettings.instance.SetStartBoosterCount(2, 1);
+        Restart();
         Do("click Level1");
         Assert.True(Shown("StartScreen/BG/Booster1/Lock") && Shown("StartScreen/BG/Booster3/Lock"));
         Assert.False(Shown("StartScreen/BG/Booster1/Count"));
@@ -82,11 +87,6 @@ public class MainMenuTests : GameTest
         Assert.False(GameController.instance.IsStartBoosterSelected(0));
         Do("click StartScreenClose");
 
-        Reach(9);
-        UserSettings.instance.SetNumberOfStars(8, 2);
-        UserSettings.instance.SetStartBoosterCount(0, 2);
-        UserSettings.instance.SetStartBoosterCount(2, 1);
-        Restart();
         Do("click Level8");
         Assert.Equal("Level 8", Text("StartScreen/BG/LevelText"));
         Assert.True(Shown("StartScreen/BG/Star1") && Shown("StartScreen/BG/Star2"));
@@ -98,6 +98,7 @@ public class MainMenuTests : GameTest
             Assert.Equal(i < goals.Count ? amounts[i].ToString() : "", Text("StartScreen/BG/Goal" + (i + 1) + "/Amount"));
         }
         Assert.False(Shown("StartScreen/BG/Booster1/Lock"));
+        Assert.Equal("start-booster-bg", Node("StartScreen/BG/Booster1").GetComponent<Image>().sprite.name);
         Assert.Equal(new[] { "2", "0", "1" }, new[] { 1, 2, 3 }.Select(i => Text("StartScreen/BG/Booster" + i + "/Count")));
 
         Do("click StartBooster1", "click StartBooster2", "click StartBooster3");
@@ -548,6 +549,7 @@ public class MainMenuTests : GameTest
         Do("click ButtonSettings");
         Assert.Equal("music-off", Sprite("SettingsMusic"));
         Assert.Equal("sound-off", Sprite("SettingsSound"));
+        Assert.Equal("notification-off", Node("SideBar/SideSettings/SideNotification").GetComponent<Image>().sprite.name);
     }
 
     /// <summary>
