@@ -76,7 +76,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
             if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(11))
             {
                 UnlockAbility(AbilityType.DestroyShape);
-                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyShape, (int)SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyShape) + 4);
+                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyShape, SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyShape) + 4);
             }
         }
         else if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[1])
@@ -84,7 +84,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
             if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(13))
             {
                 UnlockAbility(AbilityType.DestroyRow);
-                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyRow, (int)SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyRow) + 4);
+                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyRow, SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyRow) + 4);
             }
         }
         else if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[2])
@@ -92,7 +92,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
             if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(15))
             {
                 UnlockAbility(AbilityType.DestroyColumn);
-                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyColumn, (int)SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyColumn) + 4);
+                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyColumn, SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyColumn) + 4);
             }
         }
         else if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[3])
@@ -100,7 +100,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
             if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(17))
             {
                 UnlockAbility(AbilityType.DestroyAType);
-                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyAType, (int)SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyAType) + 4);
+                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.DestroyAType, SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.DestroyAType) + 4);
             }
         }
         else if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[4])
@@ -108,7 +108,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
             if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(19))
             {
                 UnlockAbility(AbilityType.ChangeColor);
-                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.ChangeColor, (int)SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.ChangeColor) + 4);
+                SingletonBehaviour<UserSettings>.instance.SetAbilityCount((int)AbilityType.ChangeColor, SingletonBehaviour<UserSettings>.instance.GetAbilityCount((int)AbilityType.ChangeColor) + 4);
             }
         }
         // Runs after any grant so the boxes show the new counts.
@@ -215,9 +215,8 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         coinText.text = SingletonBehaviour<UserSettings>.instance.GetCoinCount() + string.Empty;
         miniTransactionBuyPriceText.text = Constants.GetMinitransactionAbilityPrice((AbilityType)type) + string.Empty;
         // The video-progress counter is shared by all abilities. The needed count comes from
-        // Firebase via RVCountType, and ability index + 3 assumes the ability entries start at
-        // offset 3 in that enum.
-        miniTransactionRVText.text = SingletonBehaviour<UserSettings>.instance.GetAbilityWatchedRVCount() + "/" + SingletonBehaviour<FirebaseController>.instance.GetRVCount((RVCountType)(type + 3));
+        // Firebase via RVCountType, whose ability entries start at BubbleGum in ability order.
+        miniTransactionRVText.text = SingletonBehaviour<UserSettings>.instance.GetAbilityWatchedRVCount() + "/" + SingletonBehaviour<FirebaseController>.instance.GetRVCount((RVCountType)((int)RVCountType.BubbleGum + type));
     }
 
     public void ButtonMiniTransactionScreenIAP()
@@ -238,38 +237,38 @@ public class AbilityController : SingletonBehaviour<AbilityController>
     /// </summary>
     public void ButtonMiniTransactionBuy()
     {
-        int activeAbility = 0;
+        int shownAbility = 0;
         // Finds the one active icon; if none is active, ability 0 is used.
         for (int i = 0; i < miniTransactionAbilities.Length; i++)
         {
             if (miniTransactionAbilities[i].activeSelf)
             {
-                activeAbility = i;
+                shownAbility = i;
             }
         }
-        int price = Constants.GetMinitransactionAbilityPrice((AbilityType)activeAbility);
+        int price = Constants.GetMinitransactionAbilityPrice((AbilityType)shownAbility);
         if (SingletonBehaviour<UserSettings>.instance.GetCoinCount() >= price)
         {
             SingletonBehaviour<UserSettings>.instance.RemoveCoins(price);
-            int count = SingletonBehaviour<UserSettings>.instance.GetAbilityCount(activeAbility);
-            SingletonBehaviour<UserSettings>.instance.SetAbilityCount(activeAbility, count + 3);
+            int count = SingletonBehaviour<UserSettings>.instance.GetAbilityCount(shownAbility);
+            SingletonBehaviour<UserSettings>.instance.SetAbilityCount(shownAbility, count + 3);
             SetAbilities();
             ButtonMiniTransactionScreenX();
 
             string eventName = "B_BubbleGum_sp";
-            if (activeAbility == 1)
+            if (shownAbility == (int)AbilityType.DestroyRow)
             {
                 eventName = "B_GummyBear_sp";
             }
-            else if (activeAbility == 2)
+            else if (shownAbility == (int)AbilityType.DestroyColumn)
             {
                 eventName = "B_CandyCane_sp";
             }
-            else if (activeAbility == 3)
+            else if (shownAbility == (int)AbilityType.DestroyAType)
             {
                 eventName = "B_Lollipop_sp";
             }
-            else if (activeAbility == 4)
+            else if (shownAbility == (int)AbilityType.ChangeColor)
             {
                 eventName = "B_Topping_sp";
             }
@@ -289,37 +288,37 @@ public class AbilityController : SingletonBehaviour<AbilityController>
     /// </summary>
     public void MiniTransactionVideoReward()
     {
-        int activeAbility = 0;
+        int shownAbility = 0;
         for (int i = 0; i < miniTransactionAbilities.Length; i++)
         {
             if (miniTransactionAbilities[i].activeSelf)
             {
-                activeAbility = i;
+                shownAbility = i;
             }
         }
 
         int count = SingletonBehaviour<UserSettings>.instance.GetAbilityWatchedRVCount();
         count++;
         string eventName = "B_BubbleGum_RV";
-        if (activeAbility == 1)
+        if (shownAbility == (int)AbilityType.DestroyRow)
         {
             eventName = "B_GummyBear_RV";
         }
-        else if (activeAbility == 2)
+        else if (shownAbility == (int)AbilityType.DestroyColumn)
         {
             eventName = "B_CandyCane_RV";
         }
-        else if (activeAbility == 3)
+        else if (shownAbility == (int)AbilityType.DestroyAType)
         {
             eventName = "B_Lollipop_RV";
         }
-        else if (activeAbility == 4)
+        else if (shownAbility == (int)AbilityType.ChangeColor)
         {
             eventName = "B_Topping_RV";
         }
         // The logged count includes the video just watched.
         FirebaseAnalytics.LogEvent(eventName, new Parameter("#OfVideoWatched", count));
-        int rvNeeded = SingletonBehaviour<FirebaseController>.instance.GetRVCount((RVCountType)(activeAbility + 3));
+        int rvNeeded = SingletonBehaviour<FirebaseController>.instance.GetRVCount((RVCountType)((int)RVCountType.BubbleGum + shownAbility));
         if (count < rvNeeded)
         {
             SingletonBehaviour<UserSettings>.instance.SetAbilityWatchedRVCount(count);
@@ -330,8 +329,8 @@ public class AbilityController : SingletonBehaviour<AbilityController>
             // Subtracts rather than resets, so progress past the target carries over if the target
             // dropped.
             SingletonBehaviour<UserSettings>.instance.SetAbilityWatchedRVCount(count - rvNeeded);
-            int abilityCount = SingletonBehaviour<UserSettings>.instance.GetAbilityCount(activeAbility);
-            SingletonBehaviour<UserSettings>.instance.SetAbilityCount(activeAbility, abilityCount + 1);
+            int abilityCount = SingletonBehaviour<UserSettings>.instance.GetAbilityCount(shownAbility);
+            SingletonBehaviour<UserSettings>.instance.SetAbilityCount(shownAbility, abilityCount + 1);
             SetAbilities();
             ButtonMiniTransactionScreenX();
         }
@@ -344,7 +343,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
     public void ButtonAbilityColorSelect(int index)
     {
         // Uses the tile stored by UseAbility; the index is the value later passed to CreateShape.
-        StartCoroutine(_UseAbility4(changeColorIShape.Row, changeColorIShape.Column, index));
+        StartCoroutine(_UseChangeColor(changeColorIShape.Row, changeColorIShape.Column, index));
     }
 
     public void ButtonAbilityColorSelectClose()
@@ -400,7 +399,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
     /// <summary>
     /// Called for the tapped tile while an ability is active. Returns the board cells (row, column)
     /// the ability cleared. The topping returns an empty list, because its recolor happens later in
-    /// _UseAbility4.
+    /// _UseChangeColor.
     /// </summary>
     public List<Vector2> UseAbility(IShape s)
     {
@@ -437,7 +436,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         }
         else if (activeAbility == AbilityType.DestroyRow)
         {
-            positions = UseAbility1(s.Row, s.Column, target2d);
+            positions = UseDestroyRow(s.Row, s.Column, target2d);
             if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[1])
             {
                 SingletonBehaviour<TutorialManager>.instance.ObjectiveCompleted(14);
@@ -445,7 +444,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         }
         else if (activeAbility == AbilityType.DestroyColumn)
         {
-            positions = UseAbility2(s.Row, s.Column);
+            positions = UseDestroyColumn(s.Row, s.Column);
             if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[2])
             {
                 SingletonBehaviour<TutorialManager>.instance.ObjectiveCompleted(16);
@@ -453,7 +452,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         }
         else if (activeAbility == AbilityType.DestroyAType)
         {
-            positions = UseAbility3(s.Row, s.Column, s.Type, target2d);
+            positions = UseDestroyAType(s.Row, s.Column, s.Type, target2d);
             if (SingletonBehaviour<GameController>.instance.ActiveLevel == Constants.AbilityUnlockLevels[3])
             {
                 SingletonBehaviour<TutorialManager>.instance.ObjectiveCompleted(18);
@@ -487,13 +486,13 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         return positions;
     }
 
-    private List<Vector2> UseAbility1(int row, int column, Vector2 target2d)
+    private List<Vector2> UseDestroyRow(int row, int column, Vector2 target2d)
     {
         GameObject bear = Instantiate(abilityAnimationPrefabs[1], canvasRect, false);
         bear.transform.position = abilityBoxImages[1].transform.position;
         RectTransform rt = bear.GetComponent<RectTransform>();
-        Vector2 rtSize = canvasRect.sizeDelta;
-        LeanTween.move(rt, new Vector2(-rtSize.x / 2 + 40, target2d.y - 150f), 1f).setEaseOutCubic();
+        Vector2 canvasSize = canvasRect.sizeDelta;
+        LeanTween.move(rt, new Vector2(-canvasSize.x / 2 + 40, target2d.y - 150f), 1f).setEaseOutCubic();
         Destroy(bear, Constants.AbilityBearAnimationDuration);
         SingletonBehaviour<SoundController>.instance.PlaySound(GameSounds.useGummyBear, 1);
 
@@ -527,7 +526,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         return positions;
     }
 
-    private List<Vector2> UseAbility2(int row, int column)
+    private List<Vector2> UseDestroyColumn(int row, int column)
     {
         GameObject cane = Instantiate(abilityAnimationPrefabs[2], canvasRect, false);
         cane.transform.position = abilityBoxImages[2].transform.position;
@@ -565,7 +564,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         return positions;
     }
 
-    private List<Vector2> UseAbility3(int row, int column, ShapeType st, Vector2 target2d)
+    private List<Vector2> UseDestroyAType(int row, int column, ShapeType st, Vector2 target2d)
     {
         GameObject lollipop = Instantiate(abilityAnimationPrefabs[3], canvasRect, false);
         lollipop.transform.position = abilityBoxImages[3].transform.position;
@@ -625,7 +624,7 @@ public class AbilityController : SingletonBehaviour<AbilityController>
     /// Uses the ability color select animation.
     /// </summary>
     /// <param name="index">Index of the selected color.</param>
-    private IEnumerator _UseAbility4(int row, int column, int index)
+    private IEnumerator _UseChangeColor(int row, int column, int index)
     {
         // Closes the popup and targeting first, so taps cannot select another tile during the
         // animation.
@@ -637,15 +636,15 @@ public class AbilityController : SingletonBehaviour<AbilityController>
         // Maps the color index to a Spine animation name: 1 Blue, 2 Red, 3 Green, 4 Purple, 5
         // Orange, and anything else Yellow.
         string animName = "Yellow";
-        if (index == 1)
+        if (index == (int)ShapeType.Blue)
             animName = "Blue";
-        else if (index == 3)
+        else if (index == (int)ShapeType.Green)
             animName = "Green";
-        else if (index == 5)
+        else if (index == (int)ShapeType.Orange)
             animName = "Orange";
-        else if (index == 2)
+        else if (index == (int)ShapeType.Red)
             animName = "Red";
-        else if (index == 4)
+        else if (index == (int)ShapeType.Purple)
             animName = "Purple";
 
         GameObject topping = Instantiate(abilityAnimationPrefabs[4], canvasRect, false);

@@ -95,8 +95,7 @@ public class BoosterController : SingletonBehaviour<BoosterController>
         Vector3 pos = Constants.GetBoardPosition(row, column);
         // z is forced to -6 so the new booster draws in front of ordinary tiles.
         pos = new Vector3(pos.x, pos.y, -6f);
-        GameObject boosterGO = Object.Instantiate(boosterPrefab, pos, boosterPrefab.transform.rotation);
-        return boosterGO;
+        return Object.Instantiate(boosterPrefab, pos, boosterPrefab.transform.rotation);
     }
 
     /// <summary>
@@ -239,10 +238,10 @@ public class BoosterController : SingletonBehaviour<BoosterController>
         for (int c = 0; c < Constants.Columns; c++)
         {
             int columnIndex = column + c;
-            List<Vector2> returnList = RocketInsideMethod(row, columnIndex, destroyDelay);
+            List<Vector2> returnList = RocketHitCell(row, columnIndex, destroyDelay);
             resultList.AddRange(returnList);
             columnIndex = column - c;
-            returnList = RocketInsideMethod(row, columnIndex, destroyDelay);
+            returnList = RocketHitCell(row, columnIndex, destroyDelay);
             resultList.AddRange(returnList);
             destroyDelay += 0.05f;
         }
@@ -280,10 +279,10 @@ public class BoosterController : SingletonBehaviour<BoosterController>
         for (int r = 0; r < Constants.Rows; r++)
         {
             int rowIndex = row + r;
-            List<Vector2> returnList = RocketInsideMethod(rowIndex, column, destroyDelay);
+            List<Vector2> returnList = RocketHitCell(rowIndex, column, destroyDelay);
             resultList.AddRange(returnList);
             rowIndex = row - r;
-            returnList = RocketInsideMethod(rowIndex, column, destroyDelay);
+            returnList = RocketHitCell(rowIndex, column, destroyDelay);
             resultList.AddRange(returnList);
             destroyDelay += 0.05f;
         }
@@ -297,7 +296,7 @@ public class BoosterController : SingletonBehaviour<BoosterController>
     /// its own cleared cells are merged in, so chains spread. A caged booster only loses its cage
     /// hit, and its cell is not added to the list.
     /// </summary>
-    private List<Vector2> RocketInsideMethod(int r, int c, float destroyDelay)
+    private List<Vector2> RocketHitCell(int r, int c, float destroyDelay)
     {
         List<Vector2> resultList = new List<Vector2>();
         if (GameManager.instance.Shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied)
@@ -418,31 +417,30 @@ public class BoosterController : SingletonBehaviour<BoosterController>
                         }
                         else
                         {
-                            Vector3 tmpPos = Constants.GetBoardPosition(r, c);
-                            tmpPos = new Vector3(tmpPos.x, tmpPos.y, tmpPos.z - 1);
+                            Vector3 targetPos = Constants.GetBoardPosition(r, c);
+                            targetPos = new Vector3(targetPos.x, targetPos.y, targetPos.z - 1);
 
-                            Vector3 tmpDirection = tmpPos - destroyPos;
-                            Vector3 tmpDirectionNormalize = tmpDirection.normalized;
+                            Vector3 direction = (targetPos - destroyPos).normalized;
                             // The arrow prefab points down at rest. The angle is measured from
                             // straight down and mirrored for targets to the left, because
                             // Vector2.Angle is unsigned.
-                            float angle = Vector2.Angle(Vector2.down, tmpDirectionNormalize);
-                            if (tmpPos.x < destroyPos.x)
+                            float angle = Vector2.Angle(Vector2.down, direction);
+                            if (targetPos.x < destroyPos.x)
                             {
                                 angle *= -1;
                             }
                             // The arrow prefabs are indexed by shape type, so the array must have
                             // one entry per ShapeType, in enum order.
-                            GameObject animGO2 = Object.Instantiate(destroyATypeArrowPrefabs[(int)shapeType], destroyPos, Quaternion.Euler(0, 0, angle));
+                            GameObject arrowGO = Object.Instantiate(destroyATypeArrowPrefabs[(int)shapeType], destroyPos, Quaternion.Euler(0, 0, angle));
                             // Each arrow waits out phase one, is made fully opaque, then flies to
                             // its target in phase two. The target tile is destroyed just as the
                             // arrow lands.
                             LTSeq seq = LeanTween.sequence(true);
                             seq.append(Constants.DestroyATypeAnimation1Duration);
-                            seq.append(LeanTween.alpha(animGO2, 1f, 0f));
-                            seq.append(LeanTween.move(animGO2, tmpPos, Constants.DestroyATypeAnimation2Duration));
+                            seq.append(LeanTween.alpha(arrowGO, 1f, 0f));
+                            seq.append(LeanTween.move(arrowGO, targetPos, Constants.DestroyATypeAnimation2Duration));
 
-                            Destroy(animGO2, Constants.DestroyATypeAnimation1Duration + Constants.DestroyATypeAnimation2Duration);
+                            Destroy(arrowGO, Constants.DestroyATypeAnimation1Duration + Constants.DestroyATypeAnimation2Duration);
 
                             GameManager.instance.Shapes.DestroyShape(r, c, Constants.DestroyATypeAnimation1Duration + Constants.DestroyATypeAnimation2Duration, 0f,false);
                             resultList.Add(new Vector2(r, c));
@@ -470,24 +468,24 @@ public class BoosterController : SingletonBehaviour<BoosterController>
         Destroy(animGO, Constants.DodecahedronAnimationDuration);
 
         List<Vector2> resultList = new List<Vector2>();
-        float tmpTime = 0.5f;
+        float ringDelay = 0.5f;
         for (int k = 1; k < 9; k++)
         {
             for (int r = row - k; r <= row + k; r++)
             {
                 for (int c = column - k; c <= column + k; c++)
                 {
-                    Vector2 tmpPos = new Vector2 (r,c);
-                    if (resultList.Contains(tmpPos) == false && GameManager.instance.Shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied)
+                    Vector2 cell = new Vector2 (r,c);
+                    if (resultList.Contains(cell) == false && GameManager.instance.Shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied)
                     {
-                        resultList.Add(tmpPos);
+                        resultList.Add(cell);
                         GameObject shape = GameManager.instance.Shapes.GetShape(r, c);
-                        LeanTween.scale(shape, new Vector3(1.1f, 1.1f, 1), 0.5f).setEaseInOutBack().setDelay(tmpTime - 0.5f);
-                        GameManager.instance.Shapes.DestroyShape(r, c, tmpTime, 0f,false);
+                        LeanTween.scale(shape, new Vector3(1.1f, 1.1f, 1), 0.5f).setEaseInOutBack().setDelay(ringDelay - 0.5f);
+                        GameManager.instance.Shapes.DestroyShape(r, c, ringDelay, 0f,false);
                     }
                 }
             }
-            tmpTime += 0.1f;
+            ringDelay += 0.1f;
 
         }
 
@@ -511,7 +509,7 @@ public class BoosterController : SingletonBehaviour<BoosterController>
         ShapeType destroyShapeType = GameManager.instance.Shapes.GetShape(row, column).GetComponent<IShape>().Type;
         Vector3 screen_pos_main = Camera.main.WorldToScreenPoint(Constants.GetBoardPosition(row, column));
         
-        List<GameObject> createdBooster = new List<GameObject>();
+        List<GameObject> createdBoosters = new List<GameObject>();
         for (int r = 0; r < Constants.Rows; r++)
         {
             for (int c = 0; c < Constants.Columns; c++)
@@ -522,7 +520,7 @@ public class BoosterController : SingletonBehaviour<BoosterController>
                     if (!shape.IsBooster && shape.Type == destroyShapeType && !GameManager.instance.Shapes.HasCage(r, c))
                     {
                         GameManager.instance.Shapes.DestroyShape(r, c, 0, 0f,false);
-                        DistributeBoosters(r, c, screen_pos_main);
+                        PlayElectricEffect(r, c, screen_pos_main);
                         if (!isBomb)
                         {
                             if (UnityEngine.Random.value < 0.5f)
@@ -537,18 +535,18 @@ public class BoosterController : SingletonBehaviour<BoosterController>
                         }
                         GameObject boosterGO = CreateBooster(destroyShapeType, bt, r, c);
                         GameManager.instance.Shapes.SetShape(r, c, boosterGO);
-                        createdBooster.Add(boosterGO);
+                        createdBoosters.Add(boosterGO);
                     }
                 }
             }
         }
 
-        if (createdBooster.Count > 0)
+        if (createdBoosters.Count > 0)
         {
-            Booster firstBooster = createdBooster[0].GetComponent<Booster>();
+            Booster firstBooster = createdBoosters[0].GetComponent<Booster>();
             resultList.AddRange(BoosterController.instance.UseBooster(firstBooster.BoostType, firstBooster.Row, firstBooster.Column));
             
-            StartCoroutine(_ExplodeMultiBoosters(createdBooster, isBomb));
+            StartCoroutine(_ExplodeMultiBoosters(createdBoosters, isBomb));
         }
 
 
@@ -560,16 +558,16 @@ public class BoosterController : SingletonBehaviour<BoosterController>
     /// It starts 150 pixels out along the direction, is rotated to face the tile, and arrives at
     /// 80% of the effect's lifetime.
     /// </summary>
-    private void DistributeBoosters(int row, int col, Vector3 screen_pos_main)
+    private void PlayElectricEffect(int row, int col, Vector3 screen_pos_main)
     {
-        RectTransform canvas_rect_main = (RectTransform)(FindObjectOfType<Canvas>().GetComponent<RectTransform>());
+        RectTransform canvas_rect_main = FindObjectOfType<Canvas>().GetComponent<RectTransform>();
         Vector3 screen_pos = Camera.main.WorldToScreenPoint(Constants.GetBoardPosition(row, col));
         Vector3 viewPortPos = Camera.main.WorldToViewportPoint(Constants.GetBoardPosition(row, col));
         // Converts the viewport position to canvas coordinates measured from the canvas centre.
         // For example, viewport 0.75 on an 800-wide canvas gives 200.
         Vector2 endPoint = new Vector2(viewPortPos.x * canvas_rect_main.sizeDelta.x - canvas_rect_main.sizeDelta.x * 0.5f, viewPortPos.y * canvas_rect_main.sizeDelta.y - canvas_rect_main.sizeDelta.y * 0.5f);
         Vector3 direction = (screen_pos - screen_pos_main).normalized;
-        Vector3 startPos = screen_pos_main + (int)150f * direction;
+        Vector3 startPos = screen_pos_main + 150f * direction;
 
         GameObject animGO = Object.Instantiate(electricShortAnimPrefab, canvas_rect_main,false);
         animGO.transform.position = startPos;

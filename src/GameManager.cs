@@ -299,17 +299,16 @@ public class GameManager : SingletonBehaviour<GameManager>
             {
                 destroyDelay = Constants.DestroyATypeAnimation1Duration + Constants.DestroyATypeAnimation2Duration;
             }
-            Vector2 temp = new Vector2(shape.Row, shape.Column);
+            Vector2 hitCell = new Vector2(shape.Row, shape.Column);
             bool isBoosterComboUsed = false;
             float destroyTime;
             // A booster that touches other boosters fires as a combo with the whole adjacent
             // group. A combo-reported duration above zero replaces the default delay.
             foreach (List<Vector2> list in allBoosterMatches)
             {
-                if (list.Contains(temp))
+                if (list.Contains(hitCell))
                 {
                     isBoosterComboUsed = true;
-                    destroyTime = 0;
                     destroyList = SingletonBehaviour<BoosterController>.instance.UseMultiBooster(list, type, shape.Row, shape.Column, out destroyTime);
                     if (destroyTime > 0f)
                     {
@@ -334,7 +333,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             shapes.CreateNewCottonCandy = true;
 
-            Vector2 temp = new Vector2(shape.Row, shape.Column);
+            Vector2 hitCell = new Vector2(shape.Row, shape.Column);
             bool isMatch = false;
             ShapeType hitType = shape.Type;
             if (hitType != ShapeType.Toy)
@@ -342,7 +341,7 @@ public class GameManager : SingletonBehaviour<GameManager>
                 foreach (List<Vector2> list in allMatches)
                 {
 
-                    if (list.Contains(temp))
+                    if (list.Contains(hitCell))
                     {
                         destroyDelay = 0;
                         changePositionDelay = Constants.BlockDestroyDuration;
@@ -365,7 +364,7 @@ public class GameManager : SingletonBehaviour<GameManager>
                             SingletonBehaviour<SoundController>.instance.PlaySound(GameSounds.destroyBlock2, 0);
                         }
                         waitTime = changePositionDelay + Constants.ChangePositionDropAnimationDuration;
-                        DestroyMatches(list, temp, hitType);
+                        DestroyMatches(list, hitCell, hitType);
                         isMatch = true;
                         break;
                     }
@@ -402,7 +401,7 @@ public class GameManager : SingletonBehaviour<GameManager>
             gameState = GameState.None;
     }
 
-    private void DestroyMatches(List<Vector2> list, Vector2 v, ShapeType st)
+    private void DestroyMatches(List<Vector2> list, Vector2 hitCell, ShapeType st)
     {
         // A fresh wave ID is made per tapped group, so blocks can tell which destroy wave they
         // belong to through DestroyWaveID.
@@ -411,11 +410,11 @@ public class GameManager : SingletonBehaviour<GameManager>
         if (list.Count > 4)
         {
             GameObject booster = null;
-            int destroyAnimInt = (int)v.x;
-            int destroyAnimsInt = (int)v.y;
+            int hitRow = (int)hitCell.x;
+            int hitColumn = (int)hitCell.y;
             foreach (Vector2 block in list)
             {
-                shapes.GetShape((int)block.x, (int)block.y).GetComponent<IShape>().ChangePosition(destroyAnimInt, destroyAnimsInt, ChangePositionType.CreateBooster);
+                shapes.GetShape((int)block.x, (int)block.y).GetComponent<IShape>().ChangePosition(hitRow, hitColumn, ChangePositionType.CreateBooster);
                 // Each block is destroyed only after its move-to-centre tween has had time to run.
                 // The delay is the booster-creation duration minus the normal destroy duration,
                 // plus 0.1 seconds of margin.
@@ -431,28 +430,28 @@ public class GameManager : SingletonBehaviour<GameManager>
             {
                 if (UnityEngine.Random.value < 0.5f)
                 {
-                    booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.HorizontalRocket, destroyAnimInt, destroyAnimsInt);
+                    booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.HorizontalRocket, hitRow, hitColumn);
                 }
                 else
                 {
-                    booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.VerticalRocket, destroyAnimInt, destroyAnimsInt);
+                    booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.VerticalRocket, hitRow, hitColumn);
                 }
             }
             else if (list.Count == 7 || list.Count == 8)
             {
-                booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.Bomb, destroyAnimInt, destroyAnimsInt);
+                booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.Bomb, hitRow, hitColumn);
             }
             else if (list.Count > 8)
             {
-                booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.DestroyAType, destroyAnimInt, destroyAnimsInt);
+                booster = SingletonBehaviour<BoosterController>.instance.CreateBooster(st, BoosterType.DestroyAType, hitRow, hitColumn);
             }
             if (booster != null)
             {
-                shapes.SetShape((int)v.x, (int)v.y, booster);
+                shapes.SetShape(hitRow, hitColumn, booster);
                 // The tapped cell now holds the new booster, so it is taken out of the list before
                 // scoring and refill. This keeps the refill from treating it as empty and keeps it
                 // out of the point count.
-                list.Remove(v);
+                list.Remove(hitCell);
             }
         }
         else
@@ -519,17 +518,17 @@ public class GameManager : SingletonBehaviour<GameManager>
                         if (instantiateNewToy && instantiateToyList.Count > 0)
                         {
                             instantiateNewToy = false;
-                            int numberRandom = instantiateToyList[0];
-                            GameObject go = Instantiate(blockPrefabs[numberRandom]) as GameObject;
+                            int toyTypeCode = instantiateToyList[0];
+                            GameObject go = Instantiate(blockPrefabs[toyTypeCode]);
                             go.transform.position = new Vector3(Constants.GetBoardPosition(i, j).x, Constants.NewShapeYPosition, go.transform.position.z);
                             shapes.PlaceNewShape(j, go);
-                            instantiateToyList.Remove(numberRandom);
+                            instantiateToyList.Remove(toyTypeCode);
                         }
                         else
                         {
                             // Normal spawns pick uniformly from instantiateList, which must not be
                             // empty and must only hold keys loaded into blockPrefabs.
-                            GameObject go = Instantiate(blockPrefabs[instantiateList[UnityEngine.Random.Range(0, instantiateList.Count)]]) as GameObject;
+                            GameObject go = Instantiate(blockPrefabs[instantiateList[UnityEngine.Random.Range(0, instantiateList.Count)]]);
                             go.transform.position = new Vector3(Constants.GetBoardPosition(i, j).x, Constants.NewShapeYPosition, go.transform.position.z);
                             shapes.PlaceNewShape(j, go);
                         }
@@ -560,8 +559,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         // score itself has already been added.
         if (!LeanTween.isTweening(rt))
         {
-            var scrPos = Camera.main.WorldToScreenPoint(hitPosition);
-            pointAnimText.transform.position = scrPos;
+            pointAnimText.transform.position = Camera.main.WorldToScreenPoint(hitPosition);
             pointAnimText.text = "+" + point;
             pointAnimText.gameObject.SetActive(true);
             LeanTween.alpha(rt, 1, 0);
@@ -619,7 +617,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         if (blockPrefabs.ContainsKey(type))
         {
-            GameObject go = Instantiate(blockPrefabs[type]) as GameObject;
+            GameObject go = Instantiate(blockPrefabs[type]);
             go.transform.position = Constants.GetBoardPosition(row, col);
             shapes.SetShape(row, col, go);
         }
@@ -790,9 +788,9 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             for (int j = 0; j < Constants.Columns; j++)
             {
-                // Only shapes that GetShape4Shuffle returns are moved. Each one is placed once
+                // Only shapes that GetShapeForShuffle returns are moved. Each one is placed once
                 // into a random collected cell, so the set of cells and shapes stays the same.
-                GameObject shapeObj = shapes.GetShape4Shuffle(i, j);
+                GameObject shapeObj = shapes.GetShapeForShuffle(i, j);
                 if (shapeObj != null)
                 {
                     allShapes.Add(shapeObj);
@@ -854,7 +852,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
         int leftMove = movesLeft;
         List<GameObject> boosters = new List<GameObject>();
-        BoosterType booster = BoosterType.Bomb;
+        BoosterType boosterType = BoosterType.Bomb;
         bool isBomb = true;
         // One random pick decides bombs or rockets for the whole run: about 49% bombs and 51%
         // rockets, with each rocket's direction drawn again.
@@ -868,7 +866,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             for (int c = 0; c < Constants.Columns; c++)
             {
-                hasBoosterCell |= shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied && !shapes.HasCage(r, c) && SingletonBehaviour<LevelManager>.instance.TypeCodesForReaminingMoves.Contains(shapes.GetShape(r, c).GetComponent<IShape>().GeneralTypeCode);
+                hasBoosterCell |= shapes.GetPlaceStatus(r, c) == PlaceStatus.Occupied && !shapes.HasCage(r, c) && SingletonBehaviour<LevelManager>.instance.TypeCodesForRemainingMoves.Contains(shapes.GetShape(r, c).GetComponent<IShape>().GeneralTypeCode);
             }
         }
         for (int i = 0; hasBoosterCell && i < leftMove; i++)
@@ -880,17 +878,17 @@ public class GameManager : SingletonBehaviour<GameManager>
             {
                 if (UnityEngine.Random.value < 0.5f)
                 {
-                    booster = BoosterType.HorizontalRocket;
+                    boosterType = BoosterType.HorizontalRocket;
                 }
                 else
                 {
-                    booster = BoosterType.VerticalRocket;
+                    boosterType = BoosterType.VerticalRocket;
                 }
             }
             if (shapes.GetPlaceStatus(randomRow, randomCol) == PlaceStatus.Occupied && !shapes.HasCage(randomRow, randomCol))
             {
-                int colorCode = shapes.GetShape(randomRow, randomCol).GetComponent<IShape>().GeneralTypeCode;
-                if (SingletonBehaviour<LevelManager>.instance.TypeCodesForReaminingMoves.Contains(colorCode))
+                int typeCode = shapes.GetShape(randomRow, randomCol).GetComponent<IShape>().GeneralTypeCode;
+                if (SingletonBehaviour<LevelManager>.instance.TypeCodesForRemainingMoves.Contains(typeCode))
                 {
                     RemainingMovesAnim(randomRow, randomCol);
                     // After Skip is pressed the per-booster waits are dropped so the sequence runs
@@ -902,7 +900,7 @@ public class GameManager : SingletonBehaviour<GameManager>
                     score += 2500;
                     starCount = SingletonBehaviour<RequirementsController>.instance.SetScore(score);
                     StartCoroutine(DecreaseMoves(Constants.BlockDestroyDuration));
-                    GameObject boosterObj = SingletonBehaviour<BoosterController>.instance.CreateBooster(ShapeType.Yellow, booster, randomRow, randomCol);
+                    GameObject boosterObj = SingletonBehaviour<BoosterController>.instance.CreateBooster(ShapeType.Yellow, boosterType, randomRow, randomCol);
                     shapes.DestroyShape(randomRow, randomCol, 0, 0);
                     shapes.SetShape(randomRow, randomCol, boosterObj);
                     boosters.Add(boosterObj);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using CandyCrew.GamePlay;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -33,7 +34,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
     private List<int> newBlockTypesList; // list for new types found in level
     private List<int> colorChangingList; // list for colors to match with colorchanging blocks in level
     private Dictionary<int, string> blockTypeNames; // type codes with associated names of prefabs to load
-    private List<int> typeCodesForReaminingMoves; // to count number of items in levels to show them at the bottom in goal panel
+    private List<int> typeCodesForRemainingMoves; // type codes that remaining moves can turn into boosters after a win
 
     private Level loadedLevel;
 
@@ -120,15 +121,15 @@ public class LevelManager : SingletonBehaviour<LevelManager>
             {56, "wrapped-candy"}
         };
 
-        // Type codes counted for the goal panel; both 39 and 49 are used for cell layout, and only
-        // 49 appears here.
-        typeCodesForReaminingMoves = new List<int>() { 0, 1, 2, 3, 4, 5, 6, 28, 29, 30, 31, 32, 33, 34, 35, 36, 38, 49, 50, 51, 52, 53, 54, 55 };
+        // Type codes a remaining move can turn into a booster; both 39 and 49 are used for cell
+        // layout, and only 49 appears here.
+        typeCodesForRemainingMoves = new List<int>() { 0, 1, 2, 3, 4, 5, 6, 28, 29, 30, 31, 32, 33, 34, 35, 36, 38, 49, 50, 51, 52, 53, 54, 55 };
     }
 
     public List<int> NewBlockTypesList { get { return newBlockTypesList; } }
     public List<int> ColorChangingList { get { return colorChangingList; } }
     public Dictionary<int, string> BlockTypeNames { get { return blockTypeNames; } }
-    public List<int> TypeCodesForReaminingMoves { get { return typeCodesForReaminingMoves; } }
+    public List<int> TypeCodesForRemainingMoves { get { return typeCodesForRemainingMoves; } }
 
     /// <summary>
     /// Loads "Levels/Level" plus the active level number from Resources. If the asset is missing,
@@ -187,13 +188,12 @@ public class LevelManager : SingletonBehaviour<LevelManager>
         levelTypeList = new int[Constants.Rows, Constants.Columns];
         for (int i = 0; i < levelList.Count; i++)
         {
-            int[] types = levelList[i];
-            for (int j = 0; j < types.Length; j++)
+            int[] columnTypes = levelList[i];
+            for (int j = 0; j < columnTypes.Length; j++)
             {
-                int value = types[j];
                 // The indices swap here: list position i is the column and array index j is the
                 // row.
-                levelTypeList[j, i] = value;
+                levelTypeList[j, i] = columnTypes[j];
             }
         }
 
@@ -201,11 +201,10 @@ public class LevelManager : SingletonBehaviour<LevelManager>
         levelBubbleList = new bool[Constants.Rows, Constants.Columns];
         for (int i = 0; i < bubbles.Count; i++)
         {
-            bool[] bools = bubbles[i];
-            for (int j = 0; j < bools.Length; j++)
+            bool[] columnBubbles = bubbles[i];
+            for (int j = 0; j < columnBubbles.Length; j++)
             {
-                bool value = bools[j];
-                levelBubbleList[j, i] = value;
+                levelBubbleList[j, i] = columnBubbles[j];
             }
         }
 
@@ -214,11 +213,10 @@ public class LevelManager : SingletonBehaviour<LevelManager>
         levelCageList = new bool[Constants.Rows, Constants.Columns];
         for (int i = 0; i < cages.Count; i++)
         {
-            bool[] hasCages = cages[i];
-            for (int j = 0; j < hasCages.Length; j++)
+            bool[] columnCages = cages[i];
+            for (int j = 0; j < columnCages.Length; j++)
             {
-                bool value = hasCages[j];
-                levelCageList[j, i] = value;
+                levelCageList[j, i] = columnCages[j];
             }
         }
 
@@ -257,7 +255,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
 
                     // Toppings are set only on a colorless macaron (14) or a colored one (22 to
                     // 27), and the first macaronList entry matching the cell wins.
-                    if (typeCode == 14 || (typeCode >= 22 && typeCode <= 27))
+                    if (typeCode == 14 || (typeCode >= (int)BlockNames.MacaroonYellow && typeCode <= (int)BlockNames.MacaroonOrange))
                     {
                         // Macaroon-colorless block or macaroons at index 22, 23, 24, 25, 26, 27 exist
                         if (loadedLevel.macaronList != null)
@@ -288,15 +286,15 @@ public class LevelManager : SingletonBehaviour<LevelManager>
                 // including holes.
                 if (levelBubbleList[rowIndex, colIndex]) // check if block has a bubble over it, add it if true
                 {                    
-                    GameObject bubblePF = Resources.Load("Prefabs/Blocks/" + blockTypeNames[37]) as GameObject; // get bubble prefab from resources
-                    GameObject bubbleInst = (GameObject)Instantiate(bubblePF);  // instantiate bubble
+                    GameObject bubblePF = Resources.Load("Prefabs/Blocks/" + blockTypeNames[(int)BlockNames.Bubble]) as GameObject; // get bubble prefab from resources
+                    GameObject bubbleInst = Instantiate(bubblePF);  // instantiate bubble
                     SingletonBehaviour<GameManager>.instance.Shapes.PlaceBubble(rowIndex, colIndex, bubbleInst);
                 }
 
                 if (levelCageList[rowIndex, colIndex]) // check if block has a cage over it, add it if true
                 {                   
-                    GameObject cagePF = Resources.Load("Prefabs/Blocks/" + blockTypeNames[48]) as GameObject; // get cage prefab from resources
-                    GameObject cageInst = (GameObject)Instantiate(cagePF);  // instantiate cage
+                    GameObject cagePF = Resources.Load("Prefabs/Blocks/" + blockTypeNames[(int)BlockNames.Cage]) as GameObject; // get cage prefab from resources
+                    GameObject cageInst = Instantiate(cagePF);  // instantiate cage
                     SingletonBehaviour<GameManager>.instance.Shapes.PlaceCage(rowIndex, colIndex, cageInst);
                 }
             }
@@ -389,21 +387,20 @@ public class LevelManager : SingletonBehaviour<LevelManager>
 
                 // The center tile sits at z 6 and the frame pieces at z -6, which keeps them on
                 // different depth layers.
-                Vector3 center = new Vector3(Constants.GetBoardPosition(rowIndex, colIndex).x, Constants.GetBoardPosition(rowIndex, colIndex).y, 6f);
+                Vector3 centerPos = new Vector3(Constants.GetBoardPosition(rowIndex, colIndex).x, Constants.GetBoardPosition(rowIndex, colIndex).y, 6f);
                 Vector3 anchor = new Vector3(Constants.GetBoardPosition(rowIndex, colIndex).x, Constants.GetBoardPosition(rowIndex, colIndex).y, -6f);
 
-                Instantiate(this.center, center, Quaternion.identity);
+                Instantiate(center, centerPos, Quaternion.identity);
 
                 bool addedTop = false;
-                bool addedLeft = false;
+                bool addedBottom = false;
                 // Row - 1 is the lower neighbor, judging by the y offsets of these pieces. A
                 // convex corner is drawn when the side neighbor is open, a straight edge when the
                 // diagonal is open, and a concave corner when both are filled.
                 if (rowIndex == 0 || levelTypeList[rowIndex - 1, colIndex] == 39)
                 {
-                    // The name is misleading: this flag means the lower edge was drawn, and it
-                    // stops the side edges below from drawing the lower half twice.
-                    addedLeft = true;
+                    // Stops the side edges below from drawing the lower half twice.
+                    addedBottom = true;
                     if (colIndex == 0 || levelTypeList[rowIndex, colIndex - 1] == 39)
                     {
                         Instantiate(bottomLeft, new Vector3(anchor.x - 0.145f, anchor.y - 0.145f, anchor.z), Quaternion.identity);
@@ -466,7 +463,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
                 // horizontal corner or edge.
                 if (colIndex == 0 || levelTypeList[rowIndex, colIndex - 1] == 39)
                 {
-                    if (!addedLeft)
+                    if (!addedBottom)
                     {
                         if (rowIndex - 1 < 0 || colIndex - 1 < 0 || levelTypeList[rowIndex - 1, colIndex - 1] == 39)
                         {
@@ -485,7 +482,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
 
                 if (colIndex == Constants.Columns - 1 || levelTypeList[rowIndex, colIndex + 1] == 39)
                 {
-                    if (!addedLeft)
+                    if (!addedBottom)
                     {
                         if (rowIndex - 1 < 0 || colIndex + 1 >= Constants.Columns || levelTypeList[rowIndex - 1, colIndex + 1] == 39)
                         {

@@ -44,12 +44,12 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
     {
         // The bar's maximum is the three-star score times 8/7, so the third star sits at seven
         // eighths of the bar. For example, z = 7000 gives maxValue 8000.
-        scoreSlider.maxValue = Constants.LevelStarValues[(int)GameController.instance.ActiveLevel].z * 8f / 7f;
+        scoreSlider.maxValue = Constants.LevelStarValues[GameController.instance.ActiveLevel].z * 8f / 7f;
         // This maps a score onto a 300-unit-wide bar centred on zero (-150 to 150). For example, x
         // = 2000 with maxValue 8000 places the first star at -75. The third star keeps its
         // authored position.
-        starImages[0].transform.parent.localPosition = new Vector3(300f * Constants.LevelStarValues[(int)GameController.instance.ActiveLevel].x / scoreSlider.maxValue - 150, starImages[0].transform.parent.localPosition.y, starImages[0].transform.parent.localPosition.z);
-        starImages[1].transform.parent.localPosition = new Vector3(300f * Constants.LevelStarValues[(int)GameController.instance.ActiveLevel].y / scoreSlider.maxValue - 150, starImages[1].transform.parent.localPosition.y, starImages[1].transform.parent.localPosition.z);
+        starImages[0].transform.parent.localPosition = new Vector3(300f * Constants.LevelStarValues[GameController.instance.ActiveLevel].x / scoreSlider.maxValue - 150, starImages[0].transform.parent.localPosition.y, starImages[0].transform.parent.localPosition.z);
+        starImages[1].transform.parent.localPosition = new Vector3(300f * Constants.LevelStarValues[GameController.instance.ActiveLevel].y / scoreSlider.maxValue - 150, starImages[1].transform.parent.localPosition.y, starImages[1].transform.parent.localPosition.z);
         scoreSlider.value = 0;
     }
 
@@ -61,7 +61,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
     {
         scoreSlider.value = score;
         ObscuredInt gainedStarCount = 0;
-        if (score >= Constants.LevelStarValues[(int)GameController.instance.ActiveLevel].x)
+        if (score >= Constants.LevelStarValues[GameController.instance.ActiveLevel].x)
         {
             gainedStarCount = 1;
 
@@ -71,7 +71,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
                 LeanTween.scale(starImages[0], new Vector3(1.5f, 1.5f, 1.5f), 0.5f).setEaseOutCubic().setLoopPingPong(1);
             }
         }
-        if (score >= Constants.LevelStarValues[(int)GameController.instance.ActiveLevel].y)
+        if (score >= Constants.LevelStarValues[GameController.instance.ActiveLevel].y)
         {
             gainedStarCount = 2;
 
@@ -81,7 +81,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
                 LeanTween.scale(starImages[1], new Vector3(1.5f, 1.5f, 1.5f), 0.5f).setEaseOutCubic().setLoopPingPong(1);
             }
         }
-        if (score >= Constants.LevelStarValues[(int)GameController.instance.ActiveLevel].z)
+        if (score >= Constants.LevelStarValues[GameController.instance.ActiveLevel].z)
         {
             gainedStarCount = 3;
 
@@ -179,7 +179,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
                 {
                     reqTicks[index].SetActive(true);
                     reqAmountTexts[index].gameObject.SetActive(false);
-                    IsAllRequirementsDone();
+                    CheckAllRequirementsDone();
                 }
                 else
                 {
@@ -203,10 +203,10 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
                     // The spline's first and last points are only control points. The block
                     // travels from the shape to the goal icon, bending through a random point far
                     // to the left or right.
-                    float midPoint = Random.Range(1000f, 1500f);
-                    if (Random.value < 0.5f) midPoint *= -1f;
-                    Vector3 midPosition = new Vector3(midPoint, Random.Range(1000f, 2500f), 0f);
-                    Vector3[] path = new Vector3[4] { midPosition, screenPosition, reqImages[index].transform.position, midPosition };
+                    float offScreenX = Random.Range(1000f, 1500f);
+                    if (Random.value < 0.5f) offScreenX *= -1f;
+                    Vector3 offScreenPoint = new Vector3(offScreenX, Random.Range(1000f, 2500f), 0f);
+                    Vector3[] path = new Vector3[4] { offScreenPoint, screenPosition, reqImages[index].transform.position, offScreenPoint };
                     LeanTween.moveSpline(UIBlock, path, duration).setEaseInQuad();
 
                     // waitTime has already elapsed above, so the block arrives duration after that
@@ -237,7 +237,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
 
                             reqTicks[index].SetActive(true);
                             reqAmountTexts[index].gameObject.SetActive(false);
-                            IsAllRequirementsDone();
+                            CheckAllRequirementsDone();
                         }
                     }
                 }
@@ -264,7 +264,7 @@ public class RequirementsController : SingletonBehaviour<RequirementsController>
     /// LevelSuccess is triggered only once: the state check stops repeat calls when several goals
     /// finish.
     /// </summary>
-    private void IsAllRequirementsDone()
+    private void CheckAllRequirementsDone()
     {
         bool isDone = true;
         foreach (int amount in reqAmounts)

@@ -62,7 +62,7 @@ public class ShapesArray : MonoBehaviour
     /// This takes out only a plain uncaged candy (type code 0–5) and empties its cell. Otherwise it
     /// returns null and the cell is left unchanged.
     /// </summary>
-    public GameObject GetShape4Shuffle(int row, int column)
+    public GameObject GetShapeForShuffle(int row, int column)
     {
         GameObject shape = null;
         if (GetPlaceStatus(row, column) == PlaceStatus.Occupied && !GameManager.instance.Shapes.HasCage(row, column))
@@ -136,14 +136,14 @@ public class ShapesArray : MonoBehaviour
 
     public void PlaceBubble(int row,int column, GameObject bubble)
     {
-        Vector2 position = (Vector2)Constants.GetBoardPosition(row, column);
+        Vector2 position = Constants.GetBoardPosition(row, column);
         bubble.transform.position = new Vector3(position.x, position.y, bubble.transform.position.z);
         bubbles[row, column] = bubble;
     }
 
     public void PlaceCage(int row, int column, GameObject cage)
     {
-        Vector2 position = (Vector2)Constants.GetBoardPosition(row, column);
+        Vector2 position = Constants.GetBoardPosition(row, column);
         cage.transform.position = new Vector3(position.x, position.y, cage.transform.position.z);
 
         cages[row, column] = cage;
@@ -188,9 +188,6 @@ public class ShapesArray : MonoBehaviour
                                 GameManager.instance.CreateShape(targetRow, targetColumn, 6);
 
                                 createNewCottonCandy = false;
-                                // This is redundant with break but keeps the outer loop from
-                                // continuing.
-                                i = 10;
                                 break;
                             }
                         }
