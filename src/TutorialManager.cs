@@ -23,7 +23,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
     private GameObject  overlaySprite, overlayUI, hand;
 
     private bool[] isCompleted;
-    private Dictionary<int, string> turoialMessages = new Dictionary<int, string>
+    private Dictionary<int, string> tutorialMessages = new Dictionary<int, string>
     {
         { 1, "Tap on 2 or more adjacent cubes of the same color to pop them!" },
         { 2, "Blast the required cubes to reach the goal and complete the levels!" },
@@ -87,53 +87,53 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
     {
         // Sized as message count + 1 (32) so it can be indexed directly by tutorial number 1..31.
         // Index 0 is never used by a tutorial.
-        isCompleted = new bool[turoialMessages.Count + 1];
+        isCompleted = new bool[tutorialMessages.Count + 1];
         // Only the listed level numbers start a tutorial. For every other level this does nothing,
         // and the later calls only react to steps that were started here.
-        switch ((int)SingletonBehaviour<GameController>.instance.ActiveLevel)
+        switch (SingletonBehaviour<GameController>.instance.ActiveLevel)
         {
             case 1:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(1))
                 {
-                    // Levels 1–4 start a tutorial without a continue button. The player has to tap
+                    // Levels 1–5 start a tutorial without a continue button. The player has to tap
                     // the raised blocks, which the hand points at.
-                    StartCoroutine(_Combo(1, false));
+                    StartCoroutine(_HighlightBlocksTutorial(1, false));
                 }
                 break;
             case 2:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(3))
                 {
-                    StartCoroutine(_Combo(3, false));
+                    StartCoroutine(_HighlightBlocksTutorial(3, false));
                 }
                 break;
             case 3:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(5))
                 {
-                    StartCoroutine(_Combo(5, false));
+                    StartCoroutine(_HighlightBlocksTutorial(5, false));
                 }
                 break;
             case 4:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(7))
                 {
-                    StartCoroutine(_Combo(7, false));
+                    StartCoroutine(_HighlightBlocksTutorial(7, false));
                 }
                 break;
             case 5:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(9))
                 {
-                    StartCoroutine(_Combo(9, false));
+                    StartCoroutine(_HighlightBlocksTutorial(9, false));
                 }
                 break;
             case 6:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(10))
                 {
-                    StartCoroutine(_Combo(10, true));
+                    StartCoroutine(_HighlightBlocksTutorial(10, true));
                 }
                 break;
             case 10:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(21))
                 {
-                    StartCoroutine(_Combo(21, true)); 
+                    StartCoroutine(_HighlightBlocksTutorial(21, true)); 
                 }
                 break;
             case 11:
@@ -153,7 +153,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
             case 19:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(22))
                 {
-                    StartCoroutine(_Combo(22, true));
+                    StartCoroutine(_HighlightBlocksTutorial(22, true));
                 }
                 break;
             case 21:
@@ -171,7 +171,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
             case 27:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(23))
                 {
-                    StartCoroutine(_Combo(23, true));
+                    StartCoroutine(_HighlightBlocksTutorial(23, true));
                 }
                 break;
             case 30:
@@ -183,54 +183,54 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
             case 33:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(24))
                 {
-                    StartCoroutine(_Combo(24, true));
+                    StartCoroutine(_HighlightBlocksTutorial(24, true));
                 }
                 break;
             case 51:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(25))
                 {
-                    StartCoroutine(_Combo(25, true));
+                    StartCoroutine(_HighlightBlocksTutorial(25, true));
                 }
                 break;
             case 63:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(26))
                 {
-                    StartCoroutine(_Combo(26, true));
+                    StartCoroutine(_HighlightBlocksTutorial(26, true));
                 }
                 break;
             case 72:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(27))
                 {
-                    StartCoroutine(_Combo(27, true));
+                    StartCoroutine(_HighlightBlocksTutorial(27, true));
                 }
                 break;
             case 95:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(28))
                 {
-                    StartCoroutine(_Combo(28, true));
+                    StartCoroutine(_HighlightBlocksTutorial(28, true));
                 }
                 break;
             case 108:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(31))
                 {
-                    StartCoroutine(_Combo(31, true));
+                    StartCoroutine(_HighlightBlocksTutorial(31, true));
                 }
                 break;
             case 114:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(29))
                 {
-                    StartCoroutine(_Combo(29, true));
+                    StartCoroutine(_HighlightBlocksTutorial(29, true));
                 }
                 break;
             case 129:
                 if (!SingletonBehaviour<UserSettings>.instance.IsTutorialSeen(30))
                 {
-                    StartCoroutine(_Combo(30, true));
+                    StartCoroutine(_HighlightBlocksTutorial(30, true));
                 }
                 break;
         }
     }
-    private IEnumerator _Combo(int messageNo, bool contButtonActive)
+    private IEnumerator _HighlightBlocksTutorial(int messageNo, bool contButtonActive)
     {
         overlaySprite = Instantiate(tutorialOverlaySpritePrefab);
         overlayUI = Instantiate(tutorialOverlayUIPrefab, canvasRT, false);
@@ -251,7 +251,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
         {
             continueButton.SetActive(true);
             // With a continue button the text sits higher (y 80) in a shorter box (150) to leave
-            // room for the button. Without one, lines 254–255 use y 30 and height 200.
+            // room for the button. Without one, the text sits at y 30 in a box of height 200.
             tutorialMessageText.transform.localPosition = new Vector3(0f, 80f, 0f);
             tutorialMessageTextRT.sizeDelta = new Vector2(tutorialMessageTextRT.sizeDelta.x, 150f);
             
@@ -261,8 +261,8 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
             continueButton.SetActive(false);
             var firstblock = Constants.GetBoardPosition((int) blockPositions[0].x, (int) blockPositions[0].y);
             // The hand is offset from the first listed block's centre by (+0.22, -1.6) so that its
-            // fingertip lands on that block. The same offset is used for the booster at line 409
-            // and for the button at line 296.
+            // fingertip lands on that block. The same offset is used for the booster in
+            // _TutorialBooster and for the button in PowerUpTutorialPart2.
             hand = Instantiate(handPrefab, new Vector3(firstblock.x + .22f, firstblock.y - 1.6f, -9f), Quaternion.identity);
             tutorialMessageText.transform.localPosition = new Vector3(0f, 30f, 0f);
             tutorialMessageTextRT.sizeDelta = new Vector2(tutorialMessageTextRT.sizeDelta.x, 200f);
@@ -273,7 +273,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
         // above the box, so the quit screen can still cover everything.
         tutorialMessageBox.transform.SetAsLastSibling();
         quitScreen.transform.SetAsLastSibling();
-        tutorialMessageText.text = turoialMessages[messageNo];
+        tutorialMessageText.text = tutorialMessages[messageNo];
         
     }
     private void PowerUpTutorialPart1(int messageNo)
@@ -291,7 +291,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
         // Screen.height / 8 is integer division in screen pixels. It places the box near the
         // bottom, clear of the power-up buttons it introduces. Part2 moves it to half height.
         tutorialMessageBox.transform.position = new Vector3(tutorialMessageBox.transform.position.x, Screen.height / 8, 0f);
-        tutorialMessageText.text = turoialMessages[messageNo];
+        tutorialMessageText.text = tutorialMessages[messageNo];
         // Maps an odd power-up message number to its button slot: (11+1)/2-6 = 0, 13 gives 1, 15
         // gives 2, 17 gives 3 and 19 gives 4. Any other number gives an index outside 0..4.
         abilityButtons[(messageNo + 1) / 2 - 6].SetParent(canvasRT);
@@ -319,7 +319,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
         tutorialMessageBox.transform.SetAsLastSibling();
         quitScreen.transform.SetAsLastSibling();
         tutorialMessageBox.transform.position = new Vector3(tutorialMessageBox.transform.position.x, Screen.height / 2, 0f);
-        tutorialMessageText.text = turoialMessages[messageNo];
+        tutorialMessageText.text = tutorialMessages[messageNo];
         tutorialMessageText.transform.localPosition = new Vector3(0f, 30f, 0f);
         tutorialMessageTextRT.sizeDelta = new Vector2(tutorialMessageTextRT.sizeDelta.x, 200f);
         // The button is lifted onto the canvas as the last sibling so it draws above the dimming
@@ -436,17 +436,18 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
         overlayUI.transform.SetAsFirstSibling();
         tutorialMessageBox.SetActive(true);
         continueButton.SetActive(true);
-        tutorialMessageText.text = turoialMessages[2];
+        tutorialMessageText.text = tutorialMessages[2];
         tutorialMessageText.transform.localPosition = new Vector3(0f, 80f, 0f);
         tutorialMessageTextRT.sizeDelta = new Vector2(tutorialMessageTextRT.sizeDelta.x, 150f);
         arrow.SetActive(true);
     }
     private IEnumerator _TutorialBooster(int tutNo)
     {
-        // hand must already exist. Only _Combo with contButtonActive false creates it, and that is
-        // how tutorials 3, 5 and 7 are started, so this chain runs only after those.
+        // hand must already exist. Only _HighlightBlocksTutorial with contButtonActive false
+        // creates it, and that is how tutorials 3, 5 and 7 are started, so this chain runs only
+        // after those.
         hand.SetActive(false); 
-        // Waits for the pop and the drop animation to finish, and at line 405 for the bomb
+        // Waits for the pop and the drop animation to finish, and below for the bomb
         // animation as well. The created booster has to be on the board before it is looked up.
         yield return new WaitForSeconds(Constants.BlockDestroyDuration + Constants.ChangePositionDropAnimationDuration);      
         overlaySprite = Instantiate(tutorialOverlaySpritePrefab);
@@ -465,13 +466,13 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
         continueButton.SetActive(false);
         tutorialMessageBox.transform.SetAsLastSibling();
         quitScreen.transform.SetAsLastSibling();
-        tutorialMessageText.text = turoialMessages[tutNo];
+        tutorialMessageText.text = tutorialMessages[tutNo];
         tutorialMessageText.transform.localPosition = new Vector3(0f, 30f, 0f);
         tutorialMessageTextRT.sizeDelta = new Vector2(tutorialMessageTextRT.sizeDelta.x, 200f);
     }
     /// <summary>
     /// The continue button works out which tutorial is showing by comparing the displayed text with
-    /// these literals. Each case must match its turoialMessages entry character for character. If
+    /// these literals. Each case must match its tutorialMessages entry character for character. If
     /// they differ, nothing is completed and only the click sound plays.
     /// </summary>
     public void ButtonContinue()

@@ -36,7 +36,7 @@ public class UIGameScene : SingletonBehaviour<UIGameScene>
 
     public bool SkipPressed { get; private set; }
 
-    private bool outOfMovesShown;
+    private bool movesBoughtWithCoins;
     private int keepPlayingTimes;
 
     private void Start()
@@ -176,7 +176,7 @@ public class UIGameScene : SingletonBehaviour<UIGameScene>
             SingletonBehaviour<SoundController>.instance.PlaySound(GameSounds.buttonClick);
 
             // After a coin purchase the next out-of-moves goes straight to the fail screen.
-            outOfMovesShown = true;
+            movesBoughtWithCoins = true;
 
             FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventSpendVirtualCurrency, "KeepPlaying", 25);
         }
@@ -199,7 +199,7 @@ public class UIGameScene : SingletonBehaviour<UIGameScene>
     /// </summary>
     public void OutOfMovesScreenActive(int score)
     {
-        if(outOfMovesShown || keepPlayingTimes > 2)
+        if(movesBoughtWithCoins || keepPlayingTimes > 2)
         {
             FailScreenActive(score);
         }
