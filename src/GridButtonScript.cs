@@ -1,3 +1,4 @@
+using CandyCrew.GamePlay;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,7 +22,7 @@ public class GridButtonScript : MonoBehaviour
         // BlockTypeNames must have an entry at SelectedBlockID and a sprite under
         // Resources/Sprites/Blocks with that name.
         Sprite sp = Resources.Load<Sprite>("Sprites/Blocks/" + SingletonBehaviour<LEController>.instance.BlockTypeNames[SingletonBehaviour<LEController>.instance.SelectedBlockID]);
-        if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 37)
+        if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.Bubble)
         {
             Image bubbleImage = transform.Find("Image").GetComponent<Image>();
             // The status is read before SetGridBlock runs, so true here means this click removes
@@ -34,7 +35,7 @@ public class GridButtonScript : MonoBehaviour
                 bubbleImage.color = new Color(1f, 1f, 1f, 0.7f);
             }
         }
-        else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 48)
+        else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.Cage)
         {
             Image cageImage = transform.Find("Image").GetComponent<Image>();
             if(SingletonBehaviour<LEController>.instance.GetGridCageStatus(row, column))
@@ -45,7 +46,7 @@ public class GridButtonScript : MonoBehaviour
                 cageImage.color = new Color(1f, 1f, 1f, 0.7f);
             }
         }
-        else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 14 || (SingletonBehaviour<LEController>.instance.SelectedBlockID >= 22 && SingletonBehaviour<LEController>.instance.SelectedBlockID <= 27))
+        else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 14 || (SingletonBehaviour<LEController>.instance.SelectedBlockID >= (int)BlockNames.MacaroonYellow && SingletonBehaviour<LEController>.instance.SelectedBlockID <= (int)BlockNames.MacaroonOrange))
         {
             // IDs 14 and 22 to 27 take a topping count from the editor text. "0" uses the plain
             // sprite, "1" to "4" map to sprite indices 0 to 3, and any other text leaves the cell
@@ -69,17 +70,17 @@ public class GridButtonScript : MonoBehaviour
                 {
                     if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 14)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingSprites[topCount];
-                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 22)
+                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.MacaroonYellow)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingYellowSprites[topCount];
-                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 23)
+                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.MacaroonBlue)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingBlueSprites[topCount];
-                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 24)
+                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.MacaroonRed)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingRedSprites[topCount];
-                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 25)
+                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.MacaroonGreen)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingGreenSprites[topCount];
-                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 26)
+                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.MacaroonPurple)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingPurpleSprites[topCount];
-                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == 27)
+                    else if(SingletonBehaviour<LEController>.instance.SelectedBlockID == (int)BlockNames.MacaroonOrange)
                         GetComponent<Image>().sprite = SingletonBehaviour<LEController>.instance.MacaronToppingOrangeSprites[topCount];
                 }
             }

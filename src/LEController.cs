@@ -179,11 +179,10 @@ public class LEController : SingletonBehaviour<LEController>
     public void ButtonBlock(int id)
     {
         selectedBlockID = id;
-        Sprite spr = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[selectedBlockID]);
-        selectedBlockImage.sprite = spr;
+        selectedBlockImage.sprite = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[selectedBlockID]);
         // Topping count is only editable for the colorless macaron (14) and the colored macarons
         // (22 to 27).
-        if (id == 14 || (id >= 22 && id <= 27))
+        if (id == 14 || (id >= (int)BlockNames.MacaroonYellow && id <= (int)BlockNames.MacaroonOrange))
         {
             // topping mi?
             macaronToppingCountText.interactable = true;
@@ -212,8 +211,6 @@ public class LEController : SingletonBehaviour<LEController>
         {
             //Topping ya da renksiz macaron mu?
             gridTypeList[column, row] = selectedBlockID;
-            // The arguments are passed as (column, row) into parameters named (row, column), so
-            // the stored vector holds them in that order.
             MacaronToppingSet(column, row);
         }
         else
@@ -227,41 +224,39 @@ public class LEController : SingletonBehaviour<LEController>
     public void RequirementSet(int no)
     {
         reqTypes[no] = selectedBlockID;
-        Sprite spr = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[selectedBlockID]);
-        reqImages[no].sprite = spr;
+        reqImages[no].sprite = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[selectedBlockID]);
     }
 
     /// <summary>
-    /// Stores (block ID, row, column, topping count) for a cell, replacing any earlier entry for
+    /// Stores (block ID, column, row, topping count) for a cell, replacing any earlier entry for
     /// the same cell. A count of zero only removes the entry; unparsable text leaves the list
     /// unchanged.
     /// </summary>
-    public void MacaronToppingSet(int row, int column)
+    public void MacaronToppingSet(int column, int row)
     {
         int topCnt = 0;
         if (int.TryParse(macaronToppingCountText.text, out topCnt))
         {
-            Vector4 haveB = new Vector4(selectedBlockID, row, column, topCnt);
+            Vector4 entry = new Vector4(selectedBlockID, column, row, topCnt);
             
             for (int i = 0; i < macaronList.Count; i++)
             {
                 Vector4 d = macaronList[i];
-                if (d.y == row)
+                if (d.y == column)
                 {
-                    if (macaronList[i].z == column)
+                    if (macaronList[i].z == row)
                     {
-                        Vector4 xx = macaronList[i];
                         // Removing while iterating forward skips the element that moves into slot
                         // i; at most one entry per cell is expected, so this normally has no
                         // effect.
-                        macaronList.Remove(xx);
+                        macaronList.Remove(macaronList[i]);
                     }
                 }
             }
             
             if (topCnt > 0)
             {
-                macaronList.Add(haveB);
+                macaronList.Add(entry);
             }
         }
     }
@@ -305,25 +300,25 @@ public class LEController : SingletonBehaviour<LEController>
             
             for (int i = 0; i < 9; i++)
             {
-                int[] rowTypeList = loadedLevel.GetGridTypeList()[i];
+                int[] columnTypeList = loadedLevel.GetGridTypeList()[i];
                 for (int j = 0; j < 9; j++)
                 {
-                    gridTypeList[i, j] = rowTypeList[j];
+                    gridTypeList[i, j] = columnTypeList[j];
                     // The image array is indexed the other way round from gridTypeList, matching
                     // the [column, row] convention used elsewhere.
-                    gridButtonImages[j, i].sprite = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[rowTypeList[j]]);
+                    gridButtonImages[j, i].sprite = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[columnTypeList[j]]);
                     yield return new WaitForSeconds(0.001f);
                 }
             }
             
             for (int i = 0; i < 9; i++)
             {
-                bool[] rowBubbleList = loadedLevel.GetBubbleList()[i];
+                bool[] columnBubbleList = loadedLevel.GetBubbleList()[i];
                 for (int j = 0; j < 9; j++)
                 {
-                    if (rowBubbleList[j])
+                    if (columnBubbleList[j])
                     {
-                        gridBubbleList[i, j] = rowBubbleList[j];
+                        gridBubbleList[i, j] = columnBubbleList[j];
                         Image img = gridButtonImages[j, i].transform.Find("Image").GetComponent<Image>();
                         img.sprite = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[(int) BlockNames.Bubble]);
                         img.color = new Color(1, 1, 1, 0.7f);
@@ -334,12 +329,12 @@ public class LEController : SingletonBehaviour<LEController>
             
             for (int i = 0; i < 9; i++)
             {
-                bool[] rowCageList = loadedLevel.GetCageList()[i];
+                bool[] columnCageList = loadedLevel.GetCageList()[i];
                 for (int j = 0; j < 9; j++)
                 {
-                    if (rowCageList[j])
+                    if (columnCageList[j])
                     {
-                        gridCageList[i, j] = rowCageList[j];
+                        gridCageList[i, j] = columnCageList[j];
                         Image img = gridButtonImages[j, i].transform.Find("Image").GetComponent<Image>();
                         img.sprite = Resources.Load<Sprite>("Sprites/Blocks/" + blockTypeNames[(int) BlockNames.Cage]);
                         img.color = new Color(1, 1, 1, 0.7f);
@@ -359,12 +354,12 @@ public class LEController : SingletonBehaviour<LEController>
             // still load.
             if (loadedLevel.colorChangingList != null)
             {
-                string inlString = string.Empty;
+                string colorChangingString = string.Empty;
                 for (int i = 0; i < loadedLevel.colorChangingList.Length; i++)
                 {
-                    inlString += loadedLevel.colorChangingList[i] + ",";
+                    colorChangingString += loadedLevel.colorChangingList[i] + ",";
                 }
-                colorChangingText.text = inlString;
+                colorChangingText.text = colorChangingString;
             }
             
             macaronList = new List<Vector4>();
@@ -407,13 +402,13 @@ public class LEController : SingletonBehaviour<LEController>
     public void SaveLevel()
     {
         // Entries that are not integers are skipped silently, so "3,x,5" saves as [3,5].
-        string[] inlParsed = newBlockTypesText.text.Split(new[] {","}, StringSplitOptions.RemoveEmptyEntries);
+        string[] newBlockTypeEntries = newBlockTypesText.text.Split(new[] {","}, StringSplitOptions.RemoveEmptyEntries);
         newBlockTypesList = new List<int>();
         
-        for (int i = 0; i < inlParsed.Length; i++)
+        for (int i = 0; i < newBlockTypeEntries.Length; i++)
         {
             int blockID = 0;
-            if (int.TryParse(inlParsed[i], out blockID))
+            if (int.TryParse(newBlockTypeEntries[i], out blockID))
             {
                 newBlockTypesList.Add(blockID);
             }
@@ -423,12 +418,12 @@ public class LEController : SingletonBehaviour<LEController>
         newBlockTypesList.CopyTo(newBlockTypeListArr);
         
         
-        string[] inlColorChanging = colorChangingText.text.Split(new[] {","}, StringSplitOptions.RemoveEmptyEntries);
+        string[] colorChangingEntries = colorChangingText.text.Split(new[] {","}, StringSplitOptions.RemoveEmptyEntries);
         colorChangingList = new List<int>();
-        for (int i = 0; i < inlColorChanging.Length; i++)
+        for (int i = 0; i < colorChangingEntries.Length; i++)
         {
             int blockID = 0;
-            if (int.TryParse(inlColorChanging[i], out blockID))
+            if (int.TryParse(colorChangingEntries[i], out blockID))
             {
                 colorChangingList.Add(blockID);
             }
@@ -445,11 +440,11 @@ public class LEController : SingletonBehaviour<LEController>
         requirements = new int[57];
         for (int i = 0; i < 4; i++)
         {
-            int intans = 0;
-            bool parsed = int.TryParse(reqTexts[i].text, out intans);
-            if (parsed && intans > 0)
+            int amount = 0;
+            bool parsed = int.TryParse(reqTexts[i].text, out amount);
+            if (parsed && amount > 0)
             {
-                requirements[reqTypes[i]] = intans;
+                requirements[reqTypes[i]] = amount;
             }
         }
         
