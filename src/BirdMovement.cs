@@ -4,8 +4,8 @@ public class BirdMovement : MonoBehaviour
 {
     [SerializeField] private bool isBlue;
 
-    private float startYPos;
-    private float nextYPos;
+    private float startXPos;
+    private float endXPos;
     private float roundTripTime = 10f;
 
     /// <summary>
@@ -18,15 +18,14 @@ public class BirdMovement : MonoBehaviour
         
         if (isBlue)
         {
-            // Despite their names, these hold X positions just off the left and right screen
-            // edges.
-            startYPos = -100f;
-            nextYPos = Screen.width + 100f;
+            // X positions just off the left and right screen edges.
+            startXPos = -100f;
+            endXPos = Screen.width + 100f;
         }
         else
         {
-            nextYPos = -100f;
-            startYPos = Screen.width + 100f;
+            endXPos = -100f;
+            startXPos = Screen.width + 100f;
         }
     }
 
@@ -34,10 +33,10 @@ public class BirdMovement : MonoBehaviour
     {
         LTSeq seq = LeanTween.sequence();
         seq.append(() => transform.rotation = Quaternion.identity);
-        seq.append(LeanTween.move(gameObject, new Vector3(nextYPos, Random.Range(200f, Screen.height-200f), 0f), roundTripTime / 2f));
+        seq.append(LeanTween.move(gameObject, new Vector3(endXPos, Random.Range(200f, Screen.height-200f), 0f), roundTripTime / 2f));
         // Flips the bird to face the return direction; the gameObject check avoids touching a
         // destroyed object.
         seq.append(() => { if (gameObject) transform.rotation = Quaternion.Euler(0, 180, 0); });
-        seq.append(LeanTween.move(gameObject, new Vector3(startYPos, Random.Range(200f, Screen.height-200f), 0f), roundTripTime / 2f));
+        seq.append(LeanTween.move(gameObject, new Vector3(startXPos, Random.Range(200f, Screen.height-200f), 0f), roundTripTime / 2f));
     }
 }

@@ -95,7 +95,7 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
     }
 
     public void Spin() {
-        StartCoroutine(_StopSpin());
+        StartCoroutine(_Spin());
         FirebaseAnalytics.LogEvent("FirstSpin_RV");
     }
 
@@ -104,7 +104,7 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
     /// After that spin goes false and speed eases from -20 to 0 over 4.5 s. The random first phase
     /// varies where the wheel stops.
     /// </summary>
-    IEnumerator _StopSpin() {
+    IEnumerator _Spin() {
         yield return new WaitForSeconds(0.5f);
 
         spin = true;
@@ -118,12 +118,12 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
             aSource.loop = true;
         }
 
-        float rNumber = Random.Range(2.5f, 4.5f);
-        LeanTween.value(gameObject, -10f, -20f, rNumber).setEaseOutCubic().setOnUpdate((System.Action<float>)((float val) => {
+        float speedUpDuration = Random.Range(2.5f, 4.5f);
+        LeanTween.value(gameObject, -10f, -20f, speedUpDuration).setEaseOutCubic().setOnUpdate((float val) => {
             spinSpeed = val;
-        }));
+        });
 
-        yield return new WaitForSeconds(rNumber);
+        yield return new WaitForSeconds(speedUpDuration);
         spin = false;
         if (UserSettings.instance.IsSFXOn()) {
             aSource.Stop();
@@ -132,9 +132,9 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
             aSource.loop = false;
         }
 
-        LeanTween.value(gameObject, -20f, 0f, 4.5f).setEaseOutCubic().setOnUpdate((System.Action<float>)((float val) => {
+        LeanTween.value(gameObject, -20f, 0f, 4.5f).setEaseOutCubic().setOnUpdate((float val) => {
             spinSpeed = val;
-        }));
+        });
 
     }
 
@@ -165,25 +165,25 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
     public void ButtonCollect() {
         switch (pointerScript.GetSelectedGift()) {
             case WheelGift.GummyBear:
-                UserSettings.instance.IncreaseAbilityCount(1);
+                UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyRow);
                 break;
             case WheelGift.Topping:
-                UserSettings.instance.IncreaseAbilityCount(4);
+                UserSettings.instance.IncreaseAbilityCount((int)AbilityType.ChangeColor);
                 break;
             case WheelGift.Booster3:
                 UserSettings.instance.IncreaseStartBoosterCount(2);
                 break;
             case WheelGift.Lollipop:
-                UserSettings.instance.IncreaseAbilityCount(3);
+                UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyAType);
                 break;
             case WheelGift.Booster2:
                 UserSettings.instance.IncreaseStartBoosterCount(1);
                 break;
             case WheelGift.Cane:
-                UserSettings.instance.IncreaseAbilityCount(2);
+                UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyColumn);
                 break;
             case WheelGift.BubbleGum:
-                UserSettings.instance.IncreaseAbilityCount(0);
+                UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyShape);
                 break;
             case WheelGift.Coin25:
                 UserSettings.instance.AddCoins(FirebaseController.instance.GetSpinCoinReward());
@@ -217,45 +217,45 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
             UserSettings.instance.SetSpinx2WatchedRVCount(0);
             // Controls whether the flying copy swaps its image for the x2 label. Coins skip it
             // because coinGiftText already shows the doubled amount.
-            bool gerekli = true;
+            bool apply2x = true;
             switch (pointerScript.GetSelectedGift()) {
                 case WheelGift.GummyBear:
-                    UserSettings.instance.IncreaseAbilityCount(1);
-                    UserSettings.instance.IncreaseAbilityCount(1);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyRow);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyRow);
                     break;
                 case WheelGift.Topping:
-                    UserSettings.instance.IncreaseAbilityCount(4);
-                    UserSettings.instance.IncreaseAbilityCount(4);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.ChangeColor);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.ChangeColor);
                     break;
                 case WheelGift.Booster3:
                     UserSettings.instance.IncreaseStartBoosterCount(2);
                     UserSettings.instance.IncreaseStartBoosterCount(2);
                     break;
                 case WheelGift.Lollipop:
-                    UserSettings.instance.IncreaseAbilityCount(3);
-                    UserSettings.instance.IncreaseAbilityCount(3);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyAType);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyAType);
                     break;
                 case WheelGift.Booster2:
                     UserSettings.instance.IncreaseStartBoosterCount(1);
                     UserSettings.instance.IncreaseStartBoosterCount(1);
                     break;
                 case WheelGift.Cane:
-                    UserSettings.instance.IncreaseAbilityCount(2);
-                    UserSettings.instance.IncreaseAbilityCount(2);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyColumn);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyColumn);
                     break;
                 case WheelGift.BubbleGum:
-                    UserSettings.instance.IncreaseAbilityCount(0);
-                    UserSettings.instance.IncreaseAbilityCount(0);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyShape);
+                    UserSettings.instance.IncreaseAbilityCount((int)AbilityType.DestroyShape);
                     break;
                 case WheelGift.Coin25:
                     UserSettings.instance.AddCoins(FirebaseController.instance.GetSpinCoinReward() * 2);
                     coinGiftText.text = FirebaseController.instance.GetSpinCoinReward() * 2 + string.Empty;
-                    gerekli = false;
+                    apply2x = false;
                     break;
             }
             CandyWheelTimerScript.instance.SetTime();
 
-            StartCoroutine(_CollectGift(gerekli));
+            StartCoroutine(_CollectGift(apply2x));
         }
 
     }
@@ -270,11 +270,11 @@ public class CandyWheelScript : SingletonBehaviour<CandyWheelScript> {
 
         // X is 1000 to 1500 on a random side and Y is 1000 to 2500. The spline's first and last
         // points act only as curve controls.
-        float rX = Random.Range(1000f, 1500f);
+        float offScreenX = Random.Range(1000f, 1500f);
         if (Random.value < 0.5f)
-            rX *= -1;
-        Vector3 v3 = new Vector3(rX, Random.Range(1000f, 2500f), 0);
-        Vector3[] spline = new Vector3[] { v3, g.transform.position, coinButton.transform.position, v3 };
+            offScreenX *= -1;
+        Vector3 offScreenPoint = new Vector3(offScreenX, Random.Range(1000f, 2500f), 0);
+        Vector3[] spline = new Vector3[] { offScreenPoint, g.transform.position, coinButton.transform.position, offScreenPoint };
 
         GameObject gCopy = Instantiate(g, GameObject.Find("Canvas").transform, false);
         if (apply2x) {

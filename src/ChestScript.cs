@@ -121,13 +121,13 @@ public class ChestScript : SingletonBehaviour<ChestScript> {
 
     IEnumerator _CollectReward() {
 
-        float rX = Random.Range(1000f, 1500f);
+        float offScreenX = Random.Range(1000f, 1500f);
         if (Random.value < 0.5f)
-            rX *= -1;
-        Vector3 v3 = new Vector3(rX, Random.Range(1000f, 2500f), 0);
+            offScreenX *= -1;
+        Vector3 offScreenPoint = new Vector3(offScreenX, Random.Range(1000f, 2500f), 0);
 
         
-        Vector3[] spline = new Vector3[] { v3, coin.transform.position, coinButton.transform.position, v3 };
+        Vector3[] spline = new Vector3[] { offScreenPoint, coin.transform.position, coinButton.transform.position, offScreenPoint };
 
         GameObject gCopy = Instantiate(coin, GameObject.Find("Canvas").transform, false);
         coin.SetActive(false);

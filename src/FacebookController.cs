@@ -21,11 +21,11 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
     private Texture girlAvatarPlaceHolder;
 
     private Texture2D picture;
-    private List<string> saved;
+    private List<string> invitedUserIds;
 
     /// <summary>
     /// Sized 11, but GetFriendProfilePhotos fills at most indexes 0 to 9, so the last slot of each
-    /// array is never written by the code shown.
+    /// array is never written.
     /// </summary>
     private string[] friendNames = new string[11];
     private Texture2D[] friendPictures = new Texture2D[11];
@@ -154,20 +154,20 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
                 // keeps its previous value.
                 if (Utilities.TryGetValue(data, "to", out recipients))
                 {
-                    var arr = new List<string>(recipients.Split(','));
+                    var recipientIds = new List<string>(recipients.Split(','));
                     // Stored ids are comma-joined; an empty store splits to a single empty entry,
                     // which Except never matches against a real id.
-                    saved = new List<string>( ((string)ObscuredPrefs.GetString("invited_user_ids", string.Empty)).Split(','));
+                    invitedUserIds = new List<string>(ObscuredPrefs.GetString("invited_user_ids", string.Empty).Split(','));
 
                     // Except also drops duplicates within one request, so the same friend picked
                     // twice counts once; e.g. "a,b,b" with "a" saved gives 1 new friend.
-                    var result2 = arr.Except(saved).ToList<string>();
-                    invitedFriendsCount = result2.Count;
+                    var newRecipientIds = recipientIds.Except(invitedUserIds).ToList<string>();
+                    invitedFriendsCount = newRecipientIds.Count;
 
                     if (invitedFriendsCount > 0) {
                         // Only the in-memory list grows here; the ids are saved to prefs only when
                         // the player collects, together with the coins.
-                        saved.AddRange(result2);
+                        invitedUserIds.AddRange(newRecipientIds);
 
                         collectInviteCoinScreen.SetActive(true);
                         // Five coins per new friend, e.g. 3 new recipients earn 15 coins.
@@ -190,13 +190,13 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
     }
 
     /// <summary>
-    /// Must run only after a successful invite has set saved; persisting and paying happen together
-    /// so a reward cannot be collected without recording the ids.
+    /// Must run only after a successful invite has set invitedUserIds; persisting and paying
+    /// happen together so a reward cannot be collected without recording the ids.
     /// </summary>
     public void collectInviteCoinScreenCollect()
     {
         collectInviteCoinScreen.SetActive(false);
-        ObscuredPrefs.SetString("invited_user_ids", string.Join(",", saved.ToArray()));
+        ObscuredPrefs.SetString("invited_user_ids", string.Join(",", invitedUserIds.ToArray()));
         UserSettings.instance.AddCoins(inviteCoinCount);
     }
 
@@ -232,11 +232,11 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
                 // data.
                 var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
                 if (dict == null || !dict.ContainsKey("data")) { return; }
-                List<object> rankResults = (List<object>)dict["data"];
+                List<object> friends = (List<object>)dict["data"];
 
-                foreach (var r in rankResults)
+                foreach (var friend in friends)
                 {
-                    Debug.Log(((Dictionary<string,object>)r)["name"]);
+                    Debug.Log(((Dictionary<string,object>)friend)["name"]);
                 }
             });
         }
@@ -266,9 +266,9 @@ public class FacebookController : SingletonBehaviour<FacebookController> {
 
         for (int i = 0; i < requestData["data"].Count; i++)
         {
-            int scr = (int)requestData["data"][i]["score"].n;
+            int score = (int)requestData["data"][i]["score"].n;
             // Skips the player's own entry and friends with no score.
-            if (scr >0 && requestData["data"][i]["user"]["id"].str != UserSettings.instance.GetFacebookID())
+            if (score >0 && requestData["data"][i]["user"]["id"].str != UserSettings.instance.GetFacebookID())
             {
             }
         }

@@ -41,7 +41,7 @@ public class LevelButtonScript : MonoBehaviour
         {
             var numberOfStars = UserSettings.instance.GetNumberOfStars(levelNo);
 
-            image.sprite = starSprites[(int)numberOfStars];
+            image.sprite = starSprites[numberOfStars];
             textOutline.effectColor = outlineColorPink;
             button.interactable = true;
 

@@ -32,30 +32,30 @@ public class ScrollViewScript : SingletonBehaviour<ScrollViewScript>
 
     public void CenterOnItem(RectTransform target)
     {
-        RectTransform target1 = scrollRect.GetComponent<RectTransform>();
+        RectTransform scrollTransform = scrollRect.GetComponent<RectTransform>();
 
         // Item is here
-        var itemCenterPositionInScroll = target1.InverseTransformPoint(GetWidgetWorldPoint(target));
+        var itemCenterPositionInScroll = scrollTransform.InverseTransformPoint(GetWidgetWorldPoint(target));
         // But must be here
-        var targetPositionInScroll = target1.InverseTransformPoint(GetWidgetWorldPoint(_MaskTransform));
+        var targetPositionInScroll = scrollTransform.InverseTransformPoint(GetWidgetWorldPoint(_MaskTransform));
 
         // So it has to move this distance
         var difference = (Vector2)(targetPositionInScroll - itemCenterPositionInScroll);
         difference.x = scrollRect.horizontal ? difference.x : 0;
         difference.y = scrollRect.vertical ? difference.y : 0;
 
-        var newNormalizedPosition = scrollRect.content.anchoredPosition + difference;
-        if (newNormalizedPosition.y > 0)
+        var newAnchoredPosition = scrollRect.content.anchoredPosition + difference;
+        if (newAnchoredPosition.y > 0)
         {
-            scrollRect.content.anchoredPosition = new Vector2(newNormalizedPosition.x, 0);
+            scrollRect.content.anchoredPosition = new Vector2(newAnchoredPosition.x, 0);
         }
-        else if (newNormalizedPosition.y < scrollRect.viewport.rect.height - scrollRect.content.rect.height)
+        else if (newAnchoredPosition.y < scrollRect.viewport.rect.height - scrollRect.content.rect.height)
         {
-            scrollRect.content.anchoredPosition = new Vector2(newNormalizedPosition.x, scrollRect.viewport.rect.height - scrollRect.content.rect.height);
+            scrollRect.content.anchoredPosition = new Vector2(newAnchoredPosition.x, scrollRect.viewport.rect.height - scrollRect.content.rect.height);
         }
         else
         {
-            scrollRect.content.anchoredPosition = newNormalizedPosition;
+            scrollRect.content.anchoredPosition = newAnchoredPosition;
         }
     }
 

@@ -20,9 +20,6 @@ public static class SendMail
     {
         var supportEmail = "support@candystudio.example";
 
-        //mail adress
-        var mail = MyEscapeURL(email);
-
         //subject
         var subject = MyEscapeURL("SUPPORT MESSAGE for SUGAR SNAP");
 

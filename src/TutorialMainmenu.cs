@@ -43,7 +43,7 @@ public class TutorialMainmenu : SingletonBehaviour<TutorialMainmenu>
 
     private void Start()
     {
-        if ((int)UserSettings.instance.GetActiveLevel() == 2 && !UserSettings.instance.IsMainmenuTutorialSeen("chest"))
+        if (UserSettings.instance.GetActiveLevel() == 2 && !UserSettings.instance.IsMainmenuTutorialSeen("chest"))
         {
             chestCloseScreen.SetActive(true);
 
@@ -53,7 +53,7 @@ public class TutorialMainmenu : SingletonBehaviour<TutorialMainmenu>
 
             UserSettings.instance.SetMainmenuTutorialSeen("chest");
         }
-        else if ((int)UserSettings.instance.GetActiveLevel() == 8 && !UserSettings.instance.IsMainmenuTutorialSeen("wheel"))
+        else if (UserSettings.instance.GetActiveLevel() == 8 && !UserSettings.instance.IsMainmenuTutorialSeen("wheel"))
         {
             candyWheelFirstTime = true;
 
@@ -74,7 +74,7 @@ public class TutorialMainmenu : SingletonBehaviour<TutorialMainmenu>
 
     public void BoosterTutorial()
     {
-        overlayUI = (GameObject)Instantiate(tutorialOverlayUIPrefab, startScreenTutorialOverlayPlace, false);
+        overlayUI = Instantiate(tutorialOverlayUIPrefab, startScreenTutorialOverlayPlace, false);
         
         var offset = tutorialMessageBox.transform.localPosition;
         tutorialMessageBox.transform.localPosition = new Vector3(offset.x, -250, offset.z);

@@ -225,7 +225,7 @@ public class UIMainMenu : SingletonBehaviour<UIMainMenu>
             else
             {
                 startBoosterCntTexts[i].gameObject.SetActive(true);
-                startBoosterCntTexts[i].text = UserSettings.instance.GetStartBoosterCount((ObscuredInt)i).ToString();
+                startBoosterCntTexts[i].text = UserSettings.instance.GetStartBoosterCount(i).ToString();
             }
         }
         
@@ -278,7 +278,7 @@ public class UIMainMenu : SingletonBehaviour<UIMainMenu>
         {
             SoundController.instance.PlaySound(GameSounds.slideOut);
             startScreen.GetComponent<Animator>().SetTrigger("Close");
-            if(UserSettings.instance.GetActiveLevel() == 7)
+            if(UserSettings.instance.GetActiveLevel() == Constants.StartBoosterUnlockLevel)
             {
                 // end of mainmenu tutorial
                 TutorialMainmenu.instance.ButtonContinue();
@@ -310,7 +310,7 @@ public class UIMainMenu : SingletonBehaviour<UIMainMenu>
             return;
         }
 
-        if (UserSettings.instance.GetStartBoosterCount((ObscuredInt)index) > 0)
+        if (UserSettings.instance.GetStartBoosterCount(index) > 0)
         {
             GameController.instance.SelectStartBooster(index);
 
